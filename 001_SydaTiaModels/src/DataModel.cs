@@ -1,0 +1,5 @@
+namespace SydaTia.Models {
+    public class DataModel {
+
+    }
+}

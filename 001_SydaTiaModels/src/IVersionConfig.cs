@@ -1,0 +1,7 @@
+using System;
+
+namespace SydaTia.Models {
+    public interface IVersionConfig {
+        string Version { get; }
+    }
+}

@@ -1,0 +1,6 @@
+namespace SydaTia.Models.Response {
+    public enum ConfStatus {
+        Success = 0,
+        Progressing = 2
+    }
+}

@@ -1,0 +1,9 @@
+using Newtonsoft.Json;
+
+namespace SydaTia.Models.Response
+{
+    public class ImageDataModel : DataModel
+    {
+        public string ImgFile { get; set; }
+    }
+}

@@ -1,0 +1,5 @@
+namespace SydaTia.Models.Response{
+   public class ResultWithData<T> : BaseResultWithData<T> where T : DataModel
+    {
+    }
+}

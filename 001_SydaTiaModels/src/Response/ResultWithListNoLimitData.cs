@@ -1,0 +1,5 @@
+namespace SydaTia.Models.Response{
+   public class ResultWithListNoLimitData<T> : BaseResultWithData<T>
+    {
+    }
+}

@@ -1,0 +1,8 @@
+namespace SydaTia.Models.Response
+{
+    public enum ShareFlagType
+    {
+        PrivateRoom,//个人PMI
+        ShareRoom//共享会议视
+    }
+}
