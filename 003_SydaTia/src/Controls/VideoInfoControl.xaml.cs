@@ -31,6 +31,6 @@ namespace SydaTia.Controls
             }
         }
 
-        public static readonly DependencyProperty GroupDateProperty = DependencyProperty.Register("GroupDate", typeof(DateTime), typeof(VideoInfoControl), new PropertyMetadata(null));
+        public static readonly DependencyProperty GroupDateProperty = DependencyProperty.Register("GroupDate", typeof(DateTime), typeof(VideoInfoControl), new PropertyMetadata(DateTime.MinValue));
     }
 }
