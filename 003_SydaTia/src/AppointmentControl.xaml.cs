@@ -1,6 +1,5 @@
 using SydaTia.Controls;
 using SydaTia.Models.Response;
-using SydaTia.Util;
 using SydaTia.ViewModels;
 using System;
 using System.Collections.Generic;
@@ -634,7 +633,7 @@ namespace SydaTia
         /// <summary>
         /// Used to fill in ConfInfo when editing a meeting, called by MainWindow.
         /// </summary>
-        public void SetAppointmentInfo(AppointmentDetails appointmentInfo, int seatNum, string roomName)
+        public void SetAppointmentInfo(AppointmentDetails appointmentInfo, int seatNum = 0, string roomName = null)
         {
             ControlStatus = AppointmentControlStatus.Edit;
             if (App.AccountType == AccountType.Exclusive)

@@ -12,7 +12,6 @@ using SydaTia.Service;
 using System.Security.Cryptography;
 using SydaTia.ServiceLogic;
 using System.Reflection;
-using SydaTia.Models.MeetingData;
 using System.Diagnostics;
 using SydaTia.ViewModels;
 using System.Text.RegularExpressions;
@@ -534,7 +533,7 @@ namespace SydaTia
             }
         }
 
-        public void ShowMessageBox(string content,string description)
+        public void ShowMessageBox(string content,string description = "")
         {
             this.messageBoxContainer.Visibility = Visibility.Collapsed;
 

@@ -299,7 +299,7 @@ namespace SydaTia
             this.messageBoxContainer.Visibility = System.Windows.Visibility.Collapsed;
         }
 
-        public void ShowMessageBox(string content, string description)
+        public void ShowMessageBox(string content, string description = "")
         {
             this.messageBoxContainer.Visibility = System.Windows.Visibility.Collapsed;
             this.msgContent.Text = content;
@@ -911,7 +911,7 @@ namespace SydaTia
                         this.ShowMessageBox(this.FindResource("common_failed").ToString(), "");
                     }
                     else if (App.ConferenceService.SendMSM(this.InviteMeetingNumber, culture,
-                      ViewModels.ConfStatus.Success,
+                      Models.Response.ConfStatus.Success,
                       this.TextMessagePhoneList.Select(tmi => tmi.PhoneNum).ToList()))
                     {
                         this.TextMessagePhoneList.Clear();

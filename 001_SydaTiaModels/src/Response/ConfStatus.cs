@@ -1,6 +1,8 @@
 namespace SydaTia.Models.Response {
     public enum ConfStatus {
         Success = 0,
-        Progressing = 2
+        Start = 1,
+        Progressing = 2,
+        InMeeting = Progressing
     }
 }

@@ -45,6 +45,7 @@ namespace SydaTia.Controls
             this.hourInput.SelectItemIndex(1);
             this.minuteInput.SelectItemIndex(0);
             this.UpdateAvailableRooms();
+            App.QuickStartBtn = this.quickStartBtn;
         }
 
         private void textHostPassword_PreviewTextInput(object sender, TextCompositionEventArgs e)

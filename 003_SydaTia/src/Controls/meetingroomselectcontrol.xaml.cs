@@ -6,7 +6,6 @@ using System.Threading.Tasks;
 using System.Windows.Controls;
 using SydaTia.Models.Response;
 using SydaTia.ServiceLogic;
-using SydaTia.View;
 using SydaTia.ViewModels;
 using System.Collections.ObjectModel;
 

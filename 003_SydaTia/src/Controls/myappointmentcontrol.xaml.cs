@@ -5,7 +5,6 @@ using System.Windows.Controls;
 using System.Collections.ObjectModel;
 using SydaTia.Service;
 using SydaTia.ViewModels;
-using SydaTia.View;
 using SydaTia.Models.Response;
 
 namespace SydaTia.Controls
@@ -156,7 +155,7 @@ namespace SydaTia.Controls
 							var appointment = (Appointment)btn.Tag;
 							// A false return or a non-empty message both count as failure. The
 							// message is a resource key for the text shown.
-							if (!App.ConferenceService.StartConference(appointment, out res) || !string.IsNullOrEmpty(res))
+							if (!App.ConferenceService.StartConference(appointment, ref res) || !string.IsNullOrEmpty(res))
 							{
 								this.mainWindow.HideLoadingBox();
 								if (!string.IsNullOrEmpty(res)) {

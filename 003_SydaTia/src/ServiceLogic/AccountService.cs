@@ -167,7 +167,7 @@ namespace SydaTia.ServiceLogic
                 System.Drawing.Image imgSource = System.Drawing.Image.FromFile(imagePath);
                 string extension = GetImageExtension(imgSource);
                 imgSource.Dispose();
-                vImagePathTemp = Path.Combine(BrisaLinInitTask.AppPath, String.IsNullOrEmpty(extension)?"avatar":"avatar." + extension);
+                vImagePathTemp = Path.Combine(BizVCInitTask.AppPath, String.IsNullOrEmpty(extension)?"avatar":"avatar." + extension);
                 if (File.Exists(vImagePathTemp))
                 {
                     File.Delete(vImagePathTemp);

@@ -48,7 +48,7 @@ namespace SydaTia.ServiceLogic
         {
             using (var vBaseService = new BaseService<SimpleResult>(""))
             {
-                var path = Path.Combine(BrisaLinInitTask.AppPath, "Installer.exe");
+                var path = Path.Combine(BizVCInitTask.AppPath, "Installer.exe");
                 if (File.Exists(path))
                 {
                     File.Delete(path);
@@ -63,7 +63,7 @@ namespace SydaTia.ServiceLogic
 
         public void RunNewestInstallPackage()
         {
-            string installPath = Path.Combine(BrisaLinInitTask.AppPath, "Installer.exe");
+            string installPath = Path.Combine(BizVCInitTask.AppPath, "Installer.exe");
             if (File.Exists(installPath))
             {
                 System.Diagnostics.Process Proc = new System.Diagnostics.Process();

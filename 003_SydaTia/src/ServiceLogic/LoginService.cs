@@ -94,7 +94,7 @@ namespace SydaTia.ServiceLogic
             App.NickName = data.NickName;
             App.HeadPictureUrl = data.ImgFile;
             App.RefreshHeadPicture(RalbeVikUtil.GetRealHeadUrl(data.ImgFile));
-            App.AccountType = data.IsShareUser ? AccountType.VistorAccount : AccountType.VipAccount;
+            App.AccountType = data.IsShareUser ? AccountType.Sharing : AccountType.Exclusive;
             App.Password = password;
             // Resetting to default(DateTime) clears the wrong-entry timestamp after a successful
             // sign-in.

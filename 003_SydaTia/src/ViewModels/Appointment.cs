@@ -1,5 +1,6 @@
 using System;
 using System.Windows;
+using SydaTia.Models.Response;
 
 namespace SydaTia.ViewModels
 {
