@@ -1055,7 +1055,15 @@ namespace SydaTia
 
         private void btnCall_Click(object sender, RoutedEventArgs e)
         {
-            if (canCall)
+            if (canCall && isCancelDeviceCall)
+            {
+                App.ConferenceService.CancelCallOutH323();
+                this.btnCall.Background = this.activeBtnBGColorBrush;
+                this.btnCall.Content = this.TryFindResource("inviteInMeeting_outgoingCallButton").ToString();
+                this.deviceNotificatorContainer.Visibility = Visibility.Collapsed;
+                isCancelDeviceCall = false;
+            }
+            else if (canCall)
             {
                 // The device type follows the H.323 box. When it is unchecked, SIP is the one
                 // checked.
@@ -1064,7 +1072,7 @@ namespace SydaTia
                 this.btnCall.Content = this.TryFindResource("appointment_cancel").ToString();
                 this.deviceNotificatorContainer.Visibility = Visibility.Visible;
                 this.txtDeviceCallNotificator.Text = this.TryFindResource("inviteInMeeting_phoneCalling").ToString();
-
+                isCancelDeviceCall = true;
             }
         }
 

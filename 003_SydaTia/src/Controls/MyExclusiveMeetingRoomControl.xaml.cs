@@ -1,3 +1,4 @@
+using System;
 using System.Text.RegularExpressions;
 using System.Windows;
 using System.Windows.Controls;
@@ -98,11 +99,20 @@ namespace SydaTia.Controls
             MainWindow window = Tag as MainWindow;
             window.ShowLoadingBox();
             // On failure the buttons disabled by App.PrepareMeeting are enabled again.
-            if (!App.ConferenceService.ExclusiveUserQuickStartConference())
+            try
+            {
+                if (!App.ConferenceService.ExclusiveUserQuickStartConference())
+                {
+                    App.ReleaseMeeting();
+                }
+                window.HideLoadingBox();
+            }
+            catch (Exception)
             {
                 App.ReleaseMeeting();
+                window.HideLoadingBox();
+                throw;
             }
-            window.HideLoadingBox();
         }
     }
 }

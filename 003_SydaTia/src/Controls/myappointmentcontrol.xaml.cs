@@ -187,6 +187,7 @@ namespace SydaTia.Controls
 							// A meeting that is live cannot be edited either.
 							if (conf != null && conf.ConfStatus == ConfStatus.InMeeting)
 							{
+								this.mainWindow.HideLoadingBox();
 								mainWindow.ShowMessageBox(this.FindResource("MeetingIsLive").ToString());
 								return;
 							}
