@@ -1,9 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Net;
 using System.Net.Http;
-using System.Net.Sockets;
 using System.Threading;
 using System.Threading.Tasks;
 using Newtonsoft.Json.Linq;
@@ -32,10 +30,7 @@ namespace SydaTia.Tests
         public BackendTests()
         {
             Bootstrap.Initialize();
-            var socket = new TcpListener(IPAddress.Loopback, 0);
-            socket.Start();
-            int port = ((IPEndPoint)socket.LocalEndpoint).Port;
-            socket.Stop();
+            int port = BaseServiceErrorTests.FreePort();
             server.Start(port);
             root = string.Format("http://127.0.0.1:{0}/", port);
         }

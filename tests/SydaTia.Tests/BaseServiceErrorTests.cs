@@ -29,7 +29,7 @@ namespace SydaTia.Tests
             Task.Run(Serve);
         }
 
-        private static int FreePort()
+        internal static int FreePort()
         {
             var socket = new TcpListener(IPAddress.Loopback, 0);
             socket.Start();
