@@ -10,7 +10,9 @@ namespace SydaTia
     {
         private static Logger logger = LogManager.GetCurrentClassLogger();
 
-        public static BizDebugger Instance { get; } = new BizDebugger();
+        private static BizDebugger _instance = new BizDebugger();
+
+        public static BizDebugger Instance { get { return _instance; } }
 
         private readonly string context;
         private readonly Stopwatch stopwatch = Stopwatch.StartNew();

@@ -15,7 +15,7 @@ namespace SydaTia
         /// <summary>
         /// Per-user data folder; the SDK records into its RecordFiles (Meeting.SetFixedRecordingPath).
         /// </summary>
-        public static string AppPath { get; } = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "GarnenorVideoMeeting");
+        public static readonly string AppPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "GarnenorVideoMeeting");
 
         public static void Start()
         {

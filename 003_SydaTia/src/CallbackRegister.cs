@@ -10,7 +10,9 @@ namespace SydaTia
     /// </summary>
     public class CallbackRegister
     {
-        public static CallbackRegister Instance { get; } = new CallbackRegister();
+        private static CallbackRegister _instance = new CallbackRegister();
+
+        public static CallbackRegister Instance { get { return _instance; } }
 
         private readonly List<ICallbackNotificator> receivers = new List<ICallbackNotificator>();
 

@@ -43,7 +43,6 @@ namespace SydaTia.Backend
                 ["appapi/getSMSInfo"] = Authed((r, a) => Content(r, "sms")),
                 ["appapi/getEmailInfo"] = Authed((r, a) => Content(r, "email")),
                 ["appapi/sendMSM"] = Authed(SendSms),
-                ["appapi/getAccountAbility"] = Authed(AccountAbility),
             };
         }
 
@@ -98,7 +97,7 @@ namespace SydaTia.Backend
                 var a = state.Account(r["loginName"]);
                 if (a == null || !Same(r["token"], Md5(a.LoginName + "|" + a.PwdMd5 + "|" + r["timeStamp"])))
                 {
-                    return Fail("101", "token check failed");
+                    return Fail("102", "token check failed");
                 }
                 return Expired(a) ? Fail("301", "account expired") : handler(r, a);
             };
@@ -467,16 +466,9 @@ namespace SydaTia.Backend
             var text = Template("sms", r["language"], m).Replace("${startTime}", m.Start.AddMilliseconds(offset).ToString("yyyy-MM-dd HH:mm"));
             foreach (var phone in phones)
             {
-                state.Outbox.Add(phone + ": " + text);
                 Console.WriteLine("SMS to {0}: {1}", phone, text);
             }
             return Ok(new { resultMessage = phones.Length + " sent" });
-        }
-
-        private object AccountAbility(Request r, Account a)
-        {
-            var m = state.Meeting(r["meetingNumber"]);
-            return m == null ? Fail("104", "meeting not found") : Ok(new { pstn = Host(m).Pstn, im = Host(m).Im });
         }
 
         #endregion

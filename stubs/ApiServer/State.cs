@@ -9,22 +9,46 @@ namespace SydaTia.Backend
 {
     public class Account
     {
-        public string LoginName, Password, NickName, PmiId, PersonalRoom, SdkUserId, SdkToken, SiteSign;
-        public bool IsShareUser, IsSupportCreateNewUser, Pstn, Im;
+        public string LoginName;
+        public string Password;
+        public string NickName;
+        public string PmiId;
+        public string PersonalRoom;
+        public string SdkUserId;
+        public string SdkToken;
+        public string SiteSign;
+        public bool IsShareUser;
+        public bool IsSupportCreateNewUser;
+        public bool Pstn;
+        public bool Im;
         public DateTime? Expires;
-        [JsonIgnore] public string PwdMd5, Logo;
+        [JsonIgnore] public string PwdMd5;
+        [JsonIgnore] public string Logo;
     }
 
     public class Room
     {
-        public int RoomId, ShareFlag, RoomParties;
-        public string RoomName, Owner;
+        public int RoomId;
+        public int ShareFlag;
+        public int RoomParties;
+        public string RoomName;
+        public string Owner;
     }
 
     public class Meeting
     {
-        public string MeetingNumber, ConfName, Host, HostKey = "";
-        public int RoomId, StartOffsetMinutes, Duration, NumParties, OptionJbh = 1, OptionVideoHost = 1, OptionVideoParticipants = 1, ConfType = 1;
+        public string MeetingNumber;
+        public string ConfName;
+        public string Host;
+        public string HostKey = "";
+        public int RoomId;
+        public int StartOffsetMinutes;
+        public int Duration;
+        public int NumParties;
+        public int OptionJbh = 1;
+        public int OptionVideoHost = 1;
+        public int OptionVideoParticipants = 1;
+        public int ConfType = 1;
         public bool Pmi;
         [JsonIgnore] public DateTime Start;
 
@@ -35,14 +59,24 @@ namespace SydaTia.Backend
 
     public class VersionInfo
     {
-        public string NewVersionId, UpdateTitle, UpdateMessage, UpdateTitleEN, UpdateMessageEN, Remarks, FileName;
+        public string NewVersionId;
+        public string UpdateTitle;
+        public string UpdateMessage;
+        public string UpdateTitleEN;
+        public string UpdateMessageEN;
+        public string Remarks;
+        public string FileName;
         public int Size;
     }
 
     public class State
     {
-        public int ExcessMinutes, JoinEarlyMinutes, NextMeetingNumber, NextRoomId;
-        public string SsoKey, JoinUrl;
+        public int ExcessMinutes;
+        public int JoinEarlyMinutes;
+        public int NextMeetingNumber;
+        public int NextRoomId;
+        public string SsoKey;
+        public string JoinUrl;
         public VersionInfo Version;
         public Dictionary<string, Dictionary<string, string>> Templates;
         public List<Account> Accounts;
@@ -50,7 +84,6 @@ namespace SydaTia.Backend
         public List<Meeting> Meetings;
         [JsonIgnore] public byte[] Installer;
         [JsonIgnore] public Dictionary<string, byte[]> Logos = new Dictionary<string, byte[]>();
-        [JsonIgnore] public List<string> Outbox = new List<string>();
 
         public static State Load(string path)
         {

@@ -1,7 +1,8 @@
 // STAND-IN: this file replaces the binding of the native video-meeting SDK, which can't be had
 // here. It is a plain stand-in with the members that 002 and 003 call: InitializeSDK succeeds,
-// the licence check (AuthSdk) never passes, the setters keep their delegates, calls that need an
-// authenticated SDK answer a non-zero code and string getters answer IntPtr.Zero.
+// the licence check (AuthSdk) never passes and hands its code to the authentication callback, the
+// other callbacks are never raised, calls that need an authenticated SDK answer a non-zero code
+// (or false) and string getters answer IntPtr.Zero.
 using System;
 using System.Runtime.InteropServices;
 
@@ -31,16 +32,7 @@ namespace SydaTia.Service
         #region State
         // The code every call answers while the SDK is not authenticated (AUTHRET_NONE).
         private const int NotAuthenticated = 6;
-        private static bool _initialized;
         private static CallbackDelegateAuthenticationReturn _authReturn;
-        private static CallbackDelegateOnMeetingStatusEnd _meetingStatusEnd;
-        private static CallbackDelegateOnRecording2MP4Done _recordingDone;
-        private static CallbackDelegateOnInviteBtnClicked _inviteBtnClicked;
-        private static CallbackDelegateParingH323Result _paringH323Result;
-        private static CallbackDelegateCalloutStatusNotify _calloutStatusNotify;
-        private static CallbackDelegateInviteCallOutUserStatus _inviteCallOutUserStatus;
-        private static CallbackDelegateProxyUser _proxyUser;
-        private static string _recordingPath;
         #endregion
 
         #region Initialization and licence check
@@ -56,7 +48,6 @@ namespace SydaTia.Service
 
         public static int InitializeSDK(IntPtr hModule, int iconId, int smallIconId, string brand, string supportUrl, int langId)
         {
-            _initialized = true;
             return 0;
         }
 
@@ -67,7 +58,10 @@ namespace SydaTia.Service
         public static int AuthSdk(string channelId, string sdkKey)
         {
             int result = (string.IsNullOrEmpty(channelId) || string.IsNullOrEmpty(sdkKey)) ? 1 : 2;
-            _authReturn?.Invoke(result);
+            if (_authReturn != null)
+            {
+                _authReturn(result);
+            }
             return result;
         }
 
@@ -78,44 +72,36 @@ namespace SydaTia.Service
 
         public static void ReleaseSdk()
         {
-            _initialized = false;
         }
         #endregion
 
         #region Callback setters
         public static void SetMeetingStatusEndFunc(CallbackDelegateOnMeetingStatusEnd callback)
         {
-            _meetingStatusEnd = callback;
         }
 
         public static void SetOnRecording2MP4Done(CallbackDelegateOnRecording2MP4Done callback)
         {
-            _recordingDone = callback;
         }
 
         public static void SetOnInviteBtnClickedFunc(CallbackDelegateOnInviteBtnClicked callback)
         {
-            _inviteBtnClicked = callback;
         }
 
         public static void SetParingH323ResultFunc(CallbackDelegateParingH323Result callback)
         {
-            _paringH323Result = callback;
         }
 
         public static void SetCalloutStatusNotifyFunc(CallbackDelegateCalloutStatusNotify callback)
         {
-            _calloutStatusNotify = callback;
         }
 
         public static void SetInviteCallOutUserStatus(CallbackDelegateInviteCallOutUserStatus callback)
         {
-            _inviteCallOutUserStatus = callback;
         }
 
         public static void SetProxyUserFunc(CallbackDelegateProxyUser callback)
         {
-            _proxyUser = callback;
         }
         #endregion
 
@@ -137,12 +123,7 @@ namespace SydaTia.Service
 
         public static bool SetRecordingPath(string folderPath)
         {
-            if (!_initialized)
-            {
-                return false;
-            }
-            _recordingPath = folderPath;
-            return true;
+            return false;
         }
 
         public static int ShowSettingDlg(IntPtr hParent, int top, int left, bool bShow)

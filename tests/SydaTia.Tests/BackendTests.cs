@@ -190,7 +190,7 @@ namespace SydaTia.Tests
             using (var service = new BaseService<ResultWithListData<MeetingDataModel>>(root + "appapi/getConfsByLoginNameAndTime"))
             {
                 var forged = new QueryConfsModel(Alice, BaseTokenDataModel.MD5Hash("wrong")) { StartTime = "2024-01-01 00:00", EndTime = "2024-02-01 00:00" };
-                Assert.NotEqual("100", service.GetData(forged).Status);
+                Assert.Equal("102", service.GetData(forged).Status);
             }
 
             using (var service = new BaseService<ResultWithData<DataModel>>(root + "appapi/cancelConf"))

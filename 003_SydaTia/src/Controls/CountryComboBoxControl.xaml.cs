@@ -29,7 +29,11 @@ namespace SydaTia.Controls
         /// </summary>
         public string FullCountryCode
         {
-            get { return (this.comboBox.SelectedItem as CountryInfo)?.PhonePrefix; }
+            get
+            {
+                CountryInfo country = this.comboBox.SelectedItem as CountryInfo;
+                return country == null ? null : country.PhonePrefix;
+            }
         }
     }
 }

@@ -28,6 +28,8 @@ namespace SydaTia.Controls
         {
             BizDebugger.Instance.Debug("Start init TimePicker");
             InitializeComponent();
+            AppointmentList = new ObservableCollection<Appointment>();
+            SelectionPeriod = new List<DateTime>();
         }
 
         public event Action<DateTime, DateTime, TimePicker> SelectedTimeBlockChangedWithSender;
@@ -35,7 +37,7 @@ namespace SydaTia.Controls
         /// <summary>
         /// Booked meetings of the room; read by GenerateTimes.
         /// </summary>
-        public ObservableCollection<Appointment> AppointmentList { get; set; } = new ObservableCollection<Appointment>();
+        public ObservableCollection<Appointment> AppointmentList { get; set; }
 
         /// <summary>
         /// The room list's scroll viewer; mouse wheel over the picker scrolls it.
@@ -45,7 +47,7 @@ namespace SydaTia.Controls
         /// <summary>
         /// Start times of the selected slots, in order.
         /// </summary>
-        public List<DateTime> SelectionPeriod { get; private set; } = new List<DateTime>();
+        public List<DateTime> SelectionPeriod { get; private set; }
 
         public DateTime StartTime { get; private set; }
 

@@ -17,7 +17,7 @@ namespace SydaTia.Converters
             {
                 return null;
             }
-            if (values[1] is bool isActive && isActive)
+            if (values[1] is bool && (bool)values[1])
             {
                 name += "_Active";
             }
