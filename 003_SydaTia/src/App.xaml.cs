@@ -1000,7 +1000,8 @@ namespace SydaTia
             LibsHelper.CallbackDelegateAuthenticationReturn callback = null;
             if (ProtocalData != null)
             {
-                AppStartedByProtocal = true;
+                // Only a start or join link hides the windows until the meeting ends; SSO (3) starts no meeting.
+                AppStartedByProtocal = ProtocalData.ProtocalType == 1 || ProtocalData.ProtocalType == 2;
                 callback = (int result) =>
                 {
                     if (result == 0)
@@ -1082,13 +1083,13 @@ namespace SydaTia
                     }
                 });            
             SydaTia.Service.Meeting.SharedInstance.Initialize(SydaTia.Properties.Settings.Default.Culture, callbackOnMeetingStatusEnd, callback, callbackOnRecording2MP4Done);
-            SydaTia.Service.Meeting.SharedInstance.SetFixedRecordingPath();
             InitSDK();
             logger.Debug(string.Format("SDK initialized:{0}", SydaTia.Service.Meeting.SharedInstance.Initialized));
             RemoveTrayIcon();
             logger.Debug("OnStartup -- 8");
             AddTrayIcon();
             logger.Debug("Added remove tray");
+            SydaTia.Service.Meeting.SharedInstance.SetFixedRecordingPath();
             }
             catch(Exception e2)
             {

@@ -419,6 +419,11 @@ namespace SydaTia
                 throw new RalbeVikUIBizException(TryFindResource("InvalidMeetingPassword").ToString());
             }
 
+            // Video and join-before-host choices of the form.
+            ConfInfo.OptionVideoHost = hostChecked.IsChecked == true ? (int)OptionVideoHostStatus.Yes : (int)OptionVideoHostStatus.No;
+            ConfInfo.OptionVideoParticipants = attendeeChecked.IsChecked == true ? (int)OptionVideoParticipantsStatus.Yes : (int)OptionVideoParticipantsStatus.No;
+            ConfInfo.OptionJbh = optionJbh.IsChecked == true ? (int)OptionJbhStatus.Yes : (int)OptionJbhStatus.No;
+
             BizDebugger debugger = new BizDebugger();
 
             parent.ShowLoadingBox();
@@ -653,6 +658,10 @@ namespace SydaTia
             hostPassword.IsChecked = !string.IsNullOrEmpty(ConfInfo.HostKey);
             cbxIsCycle.IsChecked = appointmentInfo.IsCycle;
             hostPassword_Checked(null, null);
+            // Checking one radio button of a group unchecks the other.
+            (ConfInfo.OptionVideoHost == (int)OptionVideoHostStatus.Yes ? hostChecked : hostUnchecked).IsChecked = true;
+            (ConfInfo.OptionVideoParticipants == (int)OptionVideoParticipantsStatus.Yes ? attendeeChecked : attendeeUnchecked).IsChecked = true;
+            optionJbh.IsChecked = ConfInfo.OptionJbh == (int)OptionJbhStatus.Yes;
 
             //Time
             SelectedDate = appointmentInfo.StartTime;

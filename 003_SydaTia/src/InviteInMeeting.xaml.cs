@@ -214,6 +214,7 @@ namespace SydaTia
                     btnCall.Background = activeBtnBGColorBrush;
                     btnCall.Content = this.TryFindResource("inviteInMeeting_outgoingCallButton").ToString();
                     deviceNotificatorContainer.Visibility = Visibility.Collapsed;
+                    isCancelDeviceCall = false;
                     Hide();
                 }
                 else

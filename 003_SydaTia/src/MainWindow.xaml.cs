@@ -210,6 +210,11 @@ namespace SydaTia
                 {
                     oldContent.Visibility = Visibility.Hidden;
                 }
+                // The edit form of my meetings is content_1 shown without a tab change.
+                if (currentDisplayingContent != content_1)
+                {
+                    content_1.Visibility = Visibility.Hidden;
+                }
 
                 if (currentDisplayingContent != null)
                 {
@@ -1352,8 +1357,7 @@ namespace SydaTia
         {
             if (string.IsNullOrEmpty(this.txtNewNickName.Text))
             {
-                this.tbNickName.Text = this.tbNickName.Text;
-                this.txtNewNickName.Text = this.tbNickName.Text;
+                this.txtNewNickName.Text = this.NickName;
             }
         }
 

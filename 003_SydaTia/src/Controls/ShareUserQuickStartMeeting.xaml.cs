@@ -117,8 +117,17 @@ namespace SydaTia.Controls
             if (result && confConfig != null)
             {
                 App.PrepareStartMeeting(confConfig.MeetingNumber);
-                App.StartMeeting(confConfig.UserId, App.NickName, confConfig.Token, confConfig.MeetingNumber, "");
-                App.PrepareInviteWindow();
+                // On failure the buttons disabled by App.PrepareMeeting are enabled again.
+                try
+                {
+                    App.StartMeeting(confConfig.UserId, App.NickName, confConfig.Token, confConfig.MeetingNumber, "");
+                    App.PrepareInviteWindow();
+                }
+                catch (Exception)
+                {
+                    App.ReleaseMeeting();
+                    throw;
+                }
                 return;
             }
             window.ShowMessageBox(this.FindResource("ReserveRoomError").ToString(), this.FindResource("ReserveRoomErrorDescription").ToString());
