@@ -129,7 +129,7 @@ namespace SydaTia.Backend
             return new
             {
                 loginName = a.LoginName, loginPass = a.PwdMd5, nickName = a.NickName, isShareUser = a.IsShareUser,
-                isSupportCreateNewUser = a.IsSupportCreateNewUser, personalRoom = a.PersonalRoom, numParties = room?.RoomParties ?? 0,
+                isSupportCreateNewUser = a.IsSupportCreateNewUser, personalRoom = a.PersonalRoom, numParties = room == null ? 0 : room.RoomParties,
                 pmiId = a.PmiId, t_userId = a.SdkUserId, t_token = a.SdkToken, imgFile = LogoUrl(r, a)
             };
         }
