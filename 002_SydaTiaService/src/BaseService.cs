@@ -11,6 +11,7 @@ using System.Reflection;
 using System.Text;
 using SydaTia.Models;
 using System.Threading;
+using System.Threading.Tasks;
 using System.Linq;
 using System.Net;
 
@@ -83,10 +84,10 @@ namespace SydaTia.Service
         #endregion
 
         /// <summary>
-        /// Being async void, the caller cannot await completion or catch the rethrown exception;
-        /// failures reach only the log and the synchronization context.
+        /// The returned task completes when the whole body is written; a failure or cancellation
+        /// is logged and rethrown to the caller that awaits it.
         /// </summary>
-        public async void Download(string url, IProgress<double> progress, Stream writer, CancellationToken token)
+        public async Task Download(string url, IProgress<double> progress, Stream writer, CancellationToken token)
         {
             try
             {
@@ -95,10 +96,12 @@ namespace SydaTia.Service
                 var response = await httpClient.GetAsync(url, HttpCompletionOption.ResponseHeadersRead, token);
                 if (response.StatusCode == System.Net.HttpStatusCode.ProxyAuthenticationRequired)
                 {
+                    response.Dispose();
                     throw new RalbeVikProxyServerException();
                 }
                 if (!response.IsSuccessStatusCode)
                 {
+                    response.Dispose();
                     throw new InvalidOperationException("Download file failed");
                 }
                 var contentLength = response.Content.Headers.ContentLength ?? -1;
@@ -206,6 +209,10 @@ namespace SydaTia.Service
             {
                 throw ex;
             }
+            catch (RalbeVikProxyServerException)
+            {
+                throw;
+            }
             catch (System.Exception ex)
             {
                 logger.Error(ex);
@@ -254,8 +261,8 @@ namespace SydaTia.Service
                     logger.Error(result);
                 }
 
-                // This check runs only after the else branch above has logged; any proxy exception
-                // it throws is then caught below and turned into a network exception.
+                // This check runs only after the else branch above has logged; the proxy exception
+                // it throws reaches the caller as it is.
                 if (result.StatusCode == System.Net.HttpStatusCode.ProxyAuthenticationRequired)
                 {
                     throw new RalbeVikProxyServerException();
@@ -265,13 +272,17 @@ namespace SydaTia.Service
             {
                 throw ex;
             }
+            catch (RalbeVikProxyServerException)
+            {
+                throw;
+            }
             catch (System.Exception ex)
             {
                 logger.Error(ex);
                 throw new RalbeVikNetworkException();
             }
 
-            // Returned for status codes that are neither OK nor 500.
+            // Returned for status codes that are neither OK, 500 nor 407.
             return null;
         }
 
@@ -314,13 +325,17 @@ namespace SydaTia.Service
                     logger.Error(result);
                 }
             }
+            catch (RalbeVikProxyServerException)
+            {
+                throw;
+            }
             catch (System.Exception ex)
             {
                 logger.Error(ex);
                 throw new RalbeVikNetworkException();
             }
-            // Reached for non-OK statuses other than 407; a 407 itself ends up as a network
-            // exception through the catch above.
+            // Reached for non-OK statuses other than 407; a 407 reaches the caller as a proxy
+            // exception.
             return default(T);
         }
 
@@ -384,9 +399,9 @@ namespace SydaTia.Service
                         continue;
                     }
                     // Lower-cases only the first letter of the property name, e.g. RoomId becomes
-                    // roomId. Values are appended as ToString() without URL encoding.
+                    // roomId. Values are appended as ToString(), URL-encoded.
                     var propertyName = propertyInfo.Name.Substring(0, 1).ToLower() + propertyInfo.Name.Substring(1);
-                    builder.AppendFormat("&{0}={1}", propertyName, value == null ? "" : value);
+                    builder.AppendFormat("&{0}={1}", propertyName, Uri.EscapeDataString(value.ToString()));
                 }
             }
             // Every pair is written with a leading '&', so trimming removes the first one. With no

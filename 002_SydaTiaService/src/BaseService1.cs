@@ -8,6 +8,7 @@ using System.Linq;
 using System.Net.Http;
 using System.Text;
 using System.Threading;
+using System.Threading.Tasks;
 
 namespace SydaTia.Service
 {
@@ -75,18 +76,18 @@ namespace SydaTia.Service
         }
 
         /// <summary>
-        /// async void: callers cannot await completion, and the rethrown exception does not reach
-        /// the caller's try block.
+        /// The returned task completes when the whole body is written; the rethrown exception
+        /// reaches the caller that awaits it.
         /// </summary>
-        public async void Download(string url, IProgress<double> progress, Stream writer, CancellationToken token)
+        public async Task Download(string url, IProgress<double> progress, Stream writer, CancellationToken token)
         {
             try
             {
                 // ResponseHeadersRead returns as soon as headers arrive, so the body is streamed
                 // in chunks instead of buffered whole.
                 var response = await httpClient.GetAsync(url, HttpCompletionOption.ResponseHeadersRead, token);
-                if (response.StatusCode == System.Net.HttpStatusCode.ProxyAuthenticationRequired) { throw new RalbeVikProxyServerException(); }
-                if (!response.IsSuccessStatusCode) { throw new InvalidOperationException("Download file failed"); }
+                if (response.StatusCode == System.Net.HttpStatusCode.ProxyAuthenticationRequired) { response.Dispose(); throw new RalbeVikProxyServerException(); }
+                if (!response.IsSuccessStatusCode) { response.Dispose(); throw new InvalidOperationException("Download file failed"); }
                 // Without a Content-Length header, total stays -1 and progress is never reported.
                 var total = response.Content.Headers.ContentLength ?? -1L;
                 var canReportProgress = total != -1 && progress != null;
@@ -135,8 +136,8 @@ namespace SydaTia.Service
         }
 
         /// <summary>
-        /// Sends the object's properties as multipart form fields; any failure, including a proxy
-        /// 407, surfaces as RalbeVikNetworkException because the catch wraps everything.
+        /// Sends the object's properties as multipart form fields; a proxy 407 surfaces as
+        /// RalbeVikProxyServerException, any other failure as RalbeVikNetworkException.
         /// </summary>
         public T PostData(object data)
         {
@@ -181,6 +182,10 @@ namespace SydaTia.Service
                     logger.Error(response);
                 }
             }
+            catch (RalbeVikProxyServerException)
+            {
+                throw;
+            }
             catch (Exception ex)
             {
                 logger.Error(ex);
@@ -199,8 +204,7 @@ namespace SydaTia.Service
             try
             {
                 string jsData = ConvertInstanceToUrlParameters(data);
-                // The values are not URL-encoded, so '&', '=' or spaces inside a value change the
-                // query.
+                // The values are URL-encoded, so '&', '=' or spaces inside a value stay in it.
                 string url = string.Format("{0}?{1}", Url, jsData);
                 logger.Info(url);
                 var response = httpClient.GetAsync(url).Result;
@@ -227,6 +231,10 @@ namespace SydaTia.Service
                     logger.Error("request url:" + url);
                     logger.Error(response);
                 }
+            }
+            catch (RalbeVikProxyServerException)
+            {
+                throw;
             }
             catch (Exception ex)
             {
@@ -297,7 +305,7 @@ namespace SydaTia.Service
                 // Lower-cases the first letter to match camelCase names, for example PageSize
                 // becomes pageSize.
                 var name = property.Name.Substring(0, 1).ToLower() + property.Name.Substring(1);
-                sb.AppendFormat("&{0}={1}", name, propertyValue ?? "");
+                sb.AppendFormat("&{0}={1}", name, Uri.EscapeDataString(propertyValue.ToString()));
             }
             // Trims the leading '&' left by the first AppendFormat.
             return sb.ToString().Trim('&');

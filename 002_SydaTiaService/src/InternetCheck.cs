@@ -46,6 +46,7 @@ namespace SydaTia.Service
                 int intTimeout = 120;                           // 超时时间，单位ms
 
                 PingReply objPinReply = objPingSender.Send(strIpOrDName, intTimeout, buffer, objPinOotions);            // Ping
+                objPingSender.Dispose();
                 string strInfo = objPinReply.Status.ToString();
                 if (strInfo == "Success")
                     return true;

@@ -26,7 +26,7 @@ namespace SydaTia.Backend
             Root = "http://" + r.UserHostName + "/";
             var raw = r.RawUrl.Split('?', 2);
             Path = Regex.Replace(raw[0], "/+", "/").Trim('/');
-            // Query values come unencoded except for spaces (%20); '+' stays a plus.
+            // Query values come percent-encoded (Uri.EscapeDataString); '+' stays a plus.
             AddPairs(raw.Length > 1 ? raw[1] : "", Uri.UnescapeDataString);
             var body = new MemoryStream();
             r.InputStream.CopyTo(body);

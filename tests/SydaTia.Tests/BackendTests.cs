@@ -159,7 +159,7 @@ namespace SydaTia.Tests
         }
 
         [Fact]
-        public void NewerVersionDownloadsWithProgress()
+        public async Task NewerVersionDownloadsWithProgress()
         {
             CheckingVerstionResult current, older;
             using (var service = new BaseService<CheckingVerstionResult>(root + "clientapi/checkVersion"))
@@ -174,8 +174,7 @@ namespace SydaTia.Tests
             var file = new MemoryStream();
             using (var service = new BaseService<SimpleResult>(older.Data.UpdateUrl))
             {
-                service.Download(older.Data.UpdateUrl, progress, file, CancellationToken.None);
-                SpinWait.SpinUntil(() => Volatile.Read(ref progress.Last) >= 100, TimeSpan.FromSeconds(10));
+                await service.Download(older.Data.UpdateUrl, progress, file, CancellationToken.None);
             }
             Assert.Equal(100, progress.Last);
             Assert.Equal(older.Data.FileMd5, Convert.ToHexStringLower(System.Security.Cryptography.MD5.HashData(file.ToArray())));

@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using System.Threading;
 using System.Threading.Tasks;
 using SydaTia.Models.Request;
 using SydaTia.Models.Response;
@@ -11,13 +12,15 @@ using Xunit;
 namespace SydaTia.Tests
 {
     /// <summary>
-    /// A listener on 127.0.0.1 answers /{status} with that status code and an empty body.
+    /// A listener on 127.0.0.1 answers /{status} with that status code and an empty body, and
+    /// keeps the loginName it was sent in the query.
     /// </summary>
     public class BaseServiceErrorTests : IDisposable
     {
         private readonly HttpListener listener = new HttpListener();
         private readonly string root;
         private readonly string closed;
+        private string sentLoginName;
 
         public BaseServiceErrorTests()
         {
@@ -43,6 +46,7 @@ namespace SydaTia.Tests
             while (listener.IsListening)
             {
                 var context = await listener.GetContextAsync();
+                sentLoginName = context.Request.QueryString["loginName"];
                 context.Response.StatusCode = int.Parse(context.Request.Url.AbsolutePath.Trim('/'));
                 context.Response.Close();
             }
@@ -59,7 +63,8 @@ namespace SydaTia.Tests
         public void PostData()
         {
             Assert.Throws<RalbeVikInternalServerException>(() => Service(root + "500").PostData(Data));
-            Assert.Throws<RalbeVikNetworkException>(() => Service(root + "407").PostData(Data));
+            Assert.Throws<RalbeVikProxyServerException>(() => Service(root + "407").PostData(Data));
+            Assert.Throws<RalbeVikProxyServerException>(() => new BaseService1<SimpleResult1>(root + "407").PostData(Data));
             Assert.Null(Service(root + "404").PostData(Data));
             Assert.Throws<RalbeVikNetworkException>(() => Service(closed).PostData(Data));
         }
@@ -68,7 +73,7 @@ namespace SydaTia.Tests
         public void PostDataEx()
         {
             Assert.Throws<RalbeVikInternalServerException>(() => Service(root + "500").PostDataEx(Data));
-            Assert.Throws<RalbeVikNetworkException>(() => Service(root + "407").PostDataEx(Data));
+            Assert.Throws<RalbeVikProxyServerException>(() => Service(root + "407").PostDataEx(Data));
             Assert.Null(Service(root + "404").PostDataEx(Data));
         }
 
@@ -76,8 +81,22 @@ namespace SydaTia.Tests
         public void GetData()
         {
             Assert.Null(Service(root + "500").GetData(Data));
-            Assert.Throws<RalbeVikNetworkException>(() => Service(root + "407").GetData(Data));
+            Assert.Throws<RalbeVikProxyServerException>(() => Service(root + "407").GetData(Data));
             Assert.Throws<RalbeVikNetworkException>(() => Service(closed).GetData(Data));
+
+            var name = new LoginModel { LoginName = "Tom & Jerry #1=a+b" };
+            Service(root + "404").GetData(name);
+            Assert.Equal(name.LoginName, sentLoginName);
+            new BaseService1<SimpleResult1>(root + "404").GetData(name);
+            Assert.Equal(name.LoginName, sentLoginName);
+        }
+
+        [Fact]
+        public async Task Download()
+        {
+            await Assert.ThrowsAsync<InvalidOperationException>(() => Service(root + "404").Download(root + "404", null, new MemoryStream(), CancellationToken.None));
+            await Assert.ThrowsAsync<RalbeVikProxyServerException>(() => new BaseService1<SimpleResult1>(root + "407").Download(root + "407", null, new MemoryStream(), CancellationToken.None));
+            await Assert.ThrowsAnyAsync<OperationCanceledException>(() => Service(root + "200").Download(root + "200", null, new MemoryStream(), new CancellationToken(true)));
         }
 
         [Fact]

@@ -12,9 +12,11 @@ namespace SydaTia.Models.Request
         {
             try
             {
-                var md5 = MD5.Create();
-                byte[] bytes = Encoding.UTF8.GetBytes( text );
-                return BitConverter.ToString( md5.ComputeHash( bytes ) ).Replace( "-", String.Empty ).ToLower();
+                using ( var md5 = MD5.Create() )
+                {
+                    byte[] bytes = Encoding.UTF8.GetBytes( text );
+                    return BitConverter.ToString( md5.ComputeHash( bytes ) ).Replace( "-", String.Empty ).ToLower();
+                }
             }
             catch ( Exception ex )
             {

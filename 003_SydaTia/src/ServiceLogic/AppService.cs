@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Threading;
+using System.Threading.Tasks;
 using SydaTia.Service;
 using SydaTia.Models.Request;
 using SydaTia.Models.Response;
@@ -44,7 +45,7 @@ namespace SydaTia.ServiceLogic
             }
         }
 
-        public void Download(string url, IProgress<double> progress, CancellationToken token)
+        public async Task Download(string url, IProgress<double> progress, CancellationToken token)
         {
             using (var vBaseService = new BaseService<SimpleResult>(""))
             {
@@ -56,8 +57,14 @@ namespace SydaTia.ServiceLogic
                 FileStream fileStream = new FileStream(path, FileMode.OpenOrCreate,
                          FileAccess.ReadWrite);
 
-                vBaseService.Download(url, progress, fileStream, token);
-                fileStream.Close();
+                try
+                {
+                    await vBaseService.Download(url, progress, fileStream, token);
+                }
+                finally
+                {
+                    fileStream.Close();
+                }
             }
         }
 
