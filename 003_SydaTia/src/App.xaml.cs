@@ -359,6 +359,7 @@ namespace SydaTia
                                 }
                             }
                             ConfRemaindTimer.Tag = result.excess_time;
+                            ConfRemaindTimer.Tick -= (Application.Current as App).Timer_RemaindTime;
                             ConfRemaindTimer.Tick += (Application.Current as App).Timer_RemaindTime;
                             ConfRemaindTimer.Interval = TimeSpan.FromSeconds(result.remaind_time);
                             ConfRemaindTimer.Start();
@@ -402,11 +403,12 @@ namespace SydaTia
             }
             if (app.GetConfRemaindTime(meetingNo,"true") == false)
             {
+                ReleaseMeeting();
                 return false;
             }
             var bStarted = Service.Meeting.SharedInstance.StartMeeting(userId, username, token, meetingNo, cuid);
             App.InMeetingProcess = bStarted;
-            return true;
+            return bStarted;
         }
 
         public static bool JoinMeeting(string userName, string meetingNo, string uid, string token, string password = null, string webinarToken = null, LibsHelper.CallbackDelegateOnMeetingStatusEnd callback = null)
@@ -432,7 +434,7 @@ namespace SydaTia
 
             var bJoined = Service.Meeting.SharedInstance.JoinMeeting(userName, meetingNo, uid, token, password, webinarToken, callback);
             App.InMeetingProcess = bJoined;
-            return true;
+            return bJoined;
         }
 
         /// <summary>
@@ -859,7 +861,6 @@ namespace SydaTia
         {
             if (!string.IsNullOrEmpty(arg))
             {
-                arg = HttpUtility.UrlDecode(arg);
                 int i = 0;
                 if (arg.IndexOf("/start?", StringComparison.OrdinalIgnoreCase) > 0)
                 {
@@ -881,9 +882,11 @@ namespace SydaTia
                 ProtocalData = new ProtocalModel();
                 foreach (string ps in strParameters)
                 {
-                    string[] pPair = ps.Split(new char[] { '=' });
+                    string[] pPair = ps.Split(new char[] { '=' }, 2);
                     if (pPair.Length == 2)
                     {
+                        pPair[0] = HttpUtility.UrlDecode(pPair[0]);
+                        pPair[1] = HttpUtility.UrlDecode(pPair[1]);
                         if (pPair[0].Equals("confno", StringComparison.OrdinalIgnoreCase))
                         {
                             ProtocalData.ConfNo = pPair[1];

@@ -584,7 +584,7 @@ namespace SydaTia
         
         public void HideLoadingBox()
         {
-            Mouse.OverrideCursor = Cursors.Arrow;
+            Mouse.OverrideCursor = null;
         }
 
         private void loadingHideButton_MouseLeftButtonUp(object sender, MouseButtonEventArgs e)
@@ -954,7 +954,7 @@ namespace SydaTia
                             int index = disposition.IndexOf("filename=", StringComparison.CurrentCultureIgnoreCase);
                             if (index >= 0)
                             {
-                                fileName = disposition.Substring(index + "filename=".Length);
+                                fileName = disposition.Substring(index + "filename=".Length).Split(';')[0].Trim();
                             }
                             if (fileName.StartsWith("\"") && fileName.EndsWith("\""))
                             {
@@ -1042,7 +1042,7 @@ namespace SydaTia
 
         private void forgetPWBtn_MouseLeave(object sender, MouseEventArgs e)
         {
-            Mouse.OverrideCursor =System.Windows.Input.Cursors.Arrow;
+            Mouse.OverrideCursor = null;
         }
 
         private void chkUseProxy_Click(object sender, RoutedEventArgs e)

@@ -134,17 +134,15 @@ namespace SydaTia.ServiceLogic
                 apiPostData.Add("loginPass", model.LoginPass);
 
                 var result = service.PostData(model);
-                // Status is read before the null check on result below, so a null result throws
-                // here.
-                if (result.Status.Equals("301"))
+                if (result != null && result.Status.Equals("301"))
                 {
                     throw new RalbeVikSerivceBizException("AccountExpired");
                 }
-                if (result.Data!=null){
+                if (result != null && result.Data!=null){
                    App.IsSupportCreateNewUser = result.Data.IsSupportCreateNewUser;
                 }
                 
-                resultStatus = result.Status.ToString();
+                resultStatus = result != null ? result.Status.ToString() : string.Empty;
 
                 bool isSuccess = result != null && result.Message == "success";
                 if (isSuccess)
