@@ -30,6 +30,7 @@ namespace SydaTia
             // The meeting and addresses are loaded off the UI thread, because LoadData can poll
             // for up to 10 seconds. The UI work is posted back through the dispatcher in
             // LoadUIWithData.
+            isLoadingData = true;
             System.Threading.Tasks.Task task = System.Threading.Tasks.Task.Factory.StartNew(mid =>
                 {
                     LoadData(mid as string, LoadUIWithData);
@@ -49,6 +50,7 @@ namespace SydaTia
 
             // Same as the other constructor, except the meeting already in hand is passed along so
             // no network lookup is needed.
+            isLoadingData = true;
             System.Threading.Tasks.Task task = System.Threading.Tasks.Task.Factory.StartNew(mid =>
             {
                 LoadData(mid as string, LoadUIWithData, _meeting);
@@ -369,16 +371,17 @@ namespace SydaTia
                 {
                     finishLoadingCallback();
                 }
-                isLoadingData = false;
                 finishLoading = true;
-            } catch (Exception)
+                isLoadingData = false;
+            } catch (Exception ex)
             {
                 isLoadingData = false;
+                logger.Error(ex);
             }
         }
 
-        private bool isLoadingData = false;
-        private bool finishLoading = false;
+        private volatile bool isLoadingData = false;
+        private volatile bool finishLoading = false;
         private bool supportRS = false;
 
         private void LoadUIWithData()
@@ -687,7 +690,7 @@ namespace SydaTia
                 btn.BorderThickness = new System.Windows.Thickness(0);
                 btn.BorderBrush = System.Windows.Media.Brushes.Transparent;
             }
-            Mouse.OverrideCursor = System.Windows.Input.Cursors.Arrow;
+            Mouse.OverrideCursor = null;
         }
 
         /// <summary>
@@ -758,6 +761,10 @@ namespace SydaTia
         /// </summary>
         private void StackPanel_MouseLeftButtonUp(object sender, MouseButtonEventArgs e)
         {
+            if (Meeting == null)
+            {
+                throw new RalbeVikNetworkException();
+            }
             string title = App.ConferenceService.GetInviteEmailTitle();
             string content = Meeting.Content;
             // Without a start time the draft starts now and has no end. With one, the end is start
@@ -781,10 +788,10 @@ namespace SydaTia
                      // alternative solution without outlook InterOp DLL
                     try
                     {
-                        // The fallback has no recipient. Subject and body are URL-encoded so
+                        // The fallback has no recipient. Subject and body are percent-encoded so
                         // spaces, ampersands and line breaks survive inside the mailto link.
                         System.Diagnostics.Process.Start(string.Format("mailto:{0}?subject={1}&body={2}", string.Empty,
-                                System.Web.HttpUtility.UrlEncode(title), System.Web.HttpUtility.UrlEncode(content))
+                                Uri.EscapeDataString(title ?? string.Empty), Uri.EscapeDataString(content))
                             );
                     }
                     catch(Exception ex)
@@ -1144,11 +1151,15 @@ namespace SydaTia
         private void Window_IsVisibleChanged(object sender, DependencyPropertyChangedEventArgs e)
         {
             // Both flags are checked so that a load already running, from the constructor's task
-            // or an earlier show, is not started twice. Unlike the constructor, this call runs
-            // LoadData on the thread raising the event, the UI thread.
+            // or an earlier show, is not started twice. Like the constructor, this runs LoadData
+            // off the UI thread.
             if (this.Visibility == Visibility.Visible && !finishLoading && !isLoadingData)
             {
-                LoadData(MeetingID, LoadUIWithData);
+                isLoadingData = true;
+                System.Threading.Tasks.Task.Factory.StartNew(mid =>
+                {
+                    LoadData(mid as string, LoadUIWithData);
+                }, MeetingID);
             }
         }
         #endregion
