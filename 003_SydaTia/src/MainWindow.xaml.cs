@@ -137,7 +137,7 @@ namespace SydaTia
             {
                 if (this.avatarImageBrush == null || this.avatarImageBrush.ImageSource == null)
                 {
-                    avatarTextImage = NickName.Length > 0 ? NickName.Substring(0, 1) : "";
+                    avatarTextImage = string.IsNullOrEmpty(value) ? "" : value.Substring(0, 1);
                     this.avatarTextSmall.Text = avatarTextImage;
                 }
                 SetValue(NickNameProperty, value);
@@ -355,7 +355,7 @@ namespace SydaTia
 
 
                 //网络图片有更新
-                if (!string.IsNullOrEmpty(local_PicturUrl) && !remotePicturUrl.Equals(local_PicturUrl))
+                if (!string.IsNullOrEmpty(local_PicturUrl) && !string.IsNullOrEmpty(remotePicturUrl) && !remotePicturUrl.Equals(local_PicturUrl))
                 {
                     Action<string> updateHeadPictureAction = (imgUrl) =>
                     {
@@ -769,7 +769,8 @@ namespace SydaTia
                         this.copyInviteMsgBtn.Visibility = System.Windows.Visibility.Visible;
                         this.copyMsgContainer.Visibility = Visibility.Visible;
 
-                        string txtContent = RalbeVikUtil.FormatMeetingContentByLocalTime(App.ConferenceService.GetConfByMeetingNumberWithoutLogin(InviteMeetingNumber).Content, InviteMeetingStartTime, false);
+                        MeetingWithoutLoginModel copyOnlyMeeting = App.ConferenceService.GetConfByMeetingNumberWithoutLogin(InviteMeetingNumber);
+                        string txtContent = copyOnlyMeeting == null ? string.Empty : RalbeVikUtil.FormatMeetingContentByLocalTime(copyOnlyMeeting.Content, InviteMeetingStartTime, false);
                         if (string.IsNullOrEmpty(txtContent))
                         {
                             this.ShowMessageBox(this.FindResource("common_failed").ToString(), "");
@@ -1106,10 +1107,10 @@ namespace SydaTia
         private string NewAvatarPath { get; set; }
         private void changeAvatarHideBtn_Click(object sender, RoutedEventArgs e)
         {
-            App.AccountService.UploadUserLogo(this.NewAvatarPath);
+            string uploadedLogo = App.AccountService.UploadUserLogo(this.NewAvatarPath);
 
             //刷新头像缓存
-            if (!string.IsNullOrEmpty(this.NewAvatarPath))
+            if (!string.IsNullOrEmpty(this.NewAvatarPath) && !string.IsNullOrEmpty(uploadedLogo))
             {
                 BitmapImage bitmapImage = new BitmapImage();
                 bitmapImage.BeginInit();
@@ -1256,6 +1257,12 @@ namespace SydaTia
                 //退出进程
                 Environment.Exit(0);
             }
+            else
+            {
+                this.autoUpdateDownloadingContainer.Visibility = System.Windows.Visibility.Collapsed;
+                this.autoUpdateBtn.Visibility = System.Windows.Visibility.Visible;
+                this.ShowMessageBox(this.FindResource("common_failed").ToString(), "");
+            }
         }
 
         private static string GetFileName(string url, string httpWebRequestMethod = "HEAD")
@@ -1272,34 +1279,35 @@ namespace SydaTia
                             System.Net.Cache.HttpRequestCacheLevel.NoCacheNoStore);
                     httpRequest.Method = httpWebRequestMethod;
                     httpRequest.AllowAutoRedirect = false;
-                    HttpWebResponse httpResponse = (HttpWebResponse)httpRequest.GetResponse();
-
-                    //页面有重新定向
-                    if (httpResponse.StatusCode == HttpStatusCode.Found || httpResponse.StatusCode == HttpStatusCode.MovedPermanently
-                        || httpResponse.StatusCode == HttpStatusCode.Moved)
+                    using (HttpWebResponse httpResponse = (HttpWebResponse)httpRequest.GetResponse())
                     {
-                        if (httpResponse.Headers["Location"] != null)
+                        //页面有重新定向
+                        if (httpResponse.StatusCode == HttpStatusCode.Found || httpResponse.StatusCode == HttpStatusCode.MovedPermanently
+                            || httpResponse.StatusCode == HttpStatusCode.Moved)
                         {
-                            result = GetFileName(httpResponse.Headers["Location"], "HEAD");
-                            return result;
-                        }
-                    }
-
-                    var contentDispositionHeader = httpResponse.Headers["content-disposition"];
-                    if (!string.IsNullOrEmpty(contentDispositionHeader))
-                    {
-                        int index = contentDispositionHeader.IndexOf("filename=", StringComparison.CurrentCultureIgnoreCase);
-                        if (index >= 0)
-                        {
-                            result = contentDispositionHeader.Substring(index + "filename=".Length);
+                            if (httpResponse.Headers["Location"] != null)
+                            {
+                                result = GetFileName(new Uri(u, httpResponse.Headers["Location"]).AbsoluteUri, "HEAD");
+                                return result;
+                            }
                         }
 
-                        if (result.StartsWith("\"") && result.EndsWith("\""))
+                        var contentDispositionHeader = httpResponse.Headers["content-disposition"];
+                        if (!string.IsNullOrEmpty(contentDispositionHeader))
                         {
-                            result = result.Substring(1, result.Length - 2);
-                        }
+                            int index = contentDispositionHeader.IndexOf("filename=", StringComparison.CurrentCultureIgnoreCase);
+                            if (index >= 0)
+                            {
+                                result = contentDispositionHeader.Substring(index + "filename=".Length);
+                            }
 
-                        result = ToPlainFileName(result);
+                            if (result.StartsWith("\"") && result.EndsWith("\""))
+                            {
+                                result = result.Substring(1, result.Length - 2);
+                            }
+
+                            result = ToPlainFileName(result);
+                        }
                     }
 
                 }
