@@ -435,11 +435,15 @@ namespace SydaTia
                     if (App.AccountType == AccountType.Sharing)
                     {
                         // availableParties and RoomsCapacityList are filled in the same loop, so
-                        // the selected index maps one-to-one to a capacity entry.
-                        ConfInfo.ConfNumParties = RoomsCapacityList[availableParties.SelectedIndex].Parties;
-                        // tmpMeetingNumber receives the new meeting number used for the
-                        // invitation. hangid is read only when the call fails.
-                        flag = App.ConferenceService.ShareUserConfReservation(ConfInfo, ref tmpMeetingNumber, out hangid);
+                        // the selected index maps one-to-one to a capacity entry. With no room
+                        // selected flag stays false and the reservation error is shown.
+                        if (availableParties.SelectedIndex >= 0)
+                        {
+                            ConfInfo.ConfNumParties = RoomsCapacityList[availableParties.SelectedIndex].Parties;
+                            // tmpMeetingNumber receives the new meeting number used for the
+                            // invitation. hangid is read only when the call fails.
+                            flag = App.ConferenceService.ShareUserConfReservation(ConfInfo, ref tmpMeetingNumber, out hangid);
+                        }
                     }
                     else if (App.AccountType == AccountType.Exclusive)
                     {
@@ -826,11 +830,11 @@ namespace SydaTia
               
                 availableParties.Items.Add(item);
             }
-            // With rooms present the earlier choice is kept. With none before, the first room is
-            // selected.
+            // With rooms present the earlier choice is kept. With none before, or one beyond the
+            // new list, the first room is selected.
             if (RoomsCapacityList.Count > 0)
             {
-                if (index < 0)
+                if (index < 0 || index >= RoomsCapacityList.Count)
                 {
                     
                     availableParties.SelectedIndex = 0;

@@ -224,6 +224,7 @@ namespace SydaTia.Controls
 
         public void SetSelectedDateByOtherEvent(DateTime date, bool withEvent = true)
         {
+            var oldSelectedDate = this.SelectedDate.Date;
             // Month change: CurrentDate's setter rebuilds the grid, so the selection must be set
             // after it.
             if (date.Year != this.CurrentDate.Year || date.Month != this.CurrentDate.Month)
@@ -237,11 +238,13 @@ namespace SydaTia.Controls
             }
             if (date.Date == DateTime.Now.Date)
             {
-                // Today keeps the given hour and minute with seconds dropped; other new days
-                // default to 08:00; re-selecting the same day keeps its time.
-                this.SelectedDate = new DateTime(date.Year, date.Month, date.Day, date.Hour, date.Minute, 0);
+                // Today keeps the given hour and minute with seconds dropped, or the current ones
+                // if the given time has passed; other new days default to 08:00; re-selecting the
+                // same day keeps its time.
+                var time = date < DateTime.Now ? DateTime.Now : date;
+                this.SelectedDate = new DateTime(time.Year, time.Month, time.Day, time.Hour, time.Minute, 0);
             }
-            else if (date.Date == this.SelectedDate.Date)
+            else if (date.Date == oldSelectedDate)
             {
                 this.SelectedDate = date;
             }

@@ -163,13 +163,13 @@ namespace SydaTia.Controls
             // reservation error.
             if (this.RoomsCapacityList.Count > 0)
             {
-                if (oldSelectedIndex < 0)
+                if (oldSelectedIndex < 0 || oldSelectedIndex >= this.RoomsCapacityList.Count)
                 {
                     this.availableParties.SelectedIndex = 0;
                 }
                 else { 
-                    // The old index is kept by position; if the new list is shorter it may fall
-                    // outside the list.
+                    // The old index is kept by position; one outside a shorter new list selects
+                    // the first size instead.
                     this.availableParties.SelectedIndex = oldSelectedIndex;                
                 }
 

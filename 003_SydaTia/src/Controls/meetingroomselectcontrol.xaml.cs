@@ -164,10 +164,12 @@ namespace SydaTia.Controls
 					this.MeetingRoomList = new ObservableCollection<MeetingRoom>(meetingRoomList);
 					this.scrollViewer.ScrollToTop();
 				}
-				// These lines run outside the null check above, so a null response throws here
-				// inside the dispatcher callback.
-				this.pagingBar.PageCount = meetingRooms.TotalPage;
-				this.pagingBar.TotalNumber = meetingRooms.TotalNumber;
+				// Without a response the paging bar keeps its previous page counts.
+				if (meetingRooms != null)
+				{
+					this.pagingBar.PageCount = meetingRooms.TotalPage;
+					this.pagingBar.TotalNumber = meetingRooms.TotalNumber;
+				}
 				// A search passes a refresh action and PageChanged is not raised. Paging passes
 				// none and PageChanged receives the appointments. Exactly one of the two runs.
 				if (model.RefreshUIAction != null)

@@ -19,12 +19,10 @@ namespace SydaTia.Converters
         public object Convert(object[] values, Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
 
-            // values[0] and values[1] must be present as a bool and a MenuItemType; a length of 1
-            // throws on values[1], and a null values[0] throws on ToString.
-            if (values!=null&&values.Length>0&&!string.IsNullOrEmpty(values[0].ToString()))
+            // values[0] and values[1] must be present as a bool and a MenuItemType; an unset
+            // source (DependencyProperty.UnsetValue) or a missing value gives null.
+            if (values != null && values.Length > 1 && values[0] is bool && values[1] is MenuItemType)
             {
-                // An unset source gives DependencyProperty.UnsetValue; its ToString is not empty,
-                // so this cast throws.
                 bool isSelected =(bool) values[0];
                 MenuItemType type = (MenuItemType)values[1];
                 switch (type)

@@ -177,11 +177,16 @@ namespace SydaTia.ServiceLogic
 
             if (!String.IsNullOrEmpty(vImagePathTemp))
             {
-                GetPicThumbnail(imagePath, vImagePathTemp, compressRatio);
-                System.IO.FileInfo vFileInfo2 = new FileInfo(vImagePathTemp);
-                if (vFileInfo2.Length > 256 * 1024)
+                // a failed save leaves no temporary file, so the original image is used
+                if (!GetPicThumbnail(imagePath, vImagePathTemp, compressRatio))
                 {
-                    CompressImageToAvalialeSize(imagePath,compressRatio - 10);
+                    return imagePath;
+                }
+                System.IO.FileInfo vFileInfo2 = new FileInfo(vImagePathTemp);
+                // the quality is lowered in steps of 10, to no less than 10
+                if (vFileInfo2.Length > 256 * 1024 && compressRatio > 10)
+                {
+                    return CompressImageToAvalialeSize(imagePath,compressRatio - 10);
                 }
 
                 imagePath = vImagePathTemp;
@@ -243,6 +248,7 @@ namespace SydaTia.ServiceLogic
             finally
             {
                 image.Dispose();
+                ep.Dispose();
             }
         }
 

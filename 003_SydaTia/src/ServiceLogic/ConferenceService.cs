@@ -167,8 +167,8 @@ namespace SydaTia.ServiceLogic
                 Settings.Default.HistoryConferenceIDs = new StringCollection();
             }
 
-            // 如果记录数已达10则移除最早的记录
-            if (Settings.Default.HistoryConferenceIDs.Count == 10)
+            // 如果记录数已达10且不是重复的记录则移除最早的记录
+            if (Settings.Default.HistoryConferenceIDs.Count == 10 && !Settings.Default.HistoryConferenceIDs.Contains(strToSave))
             {
                 Settings.Default.HistoryConferenceIDs.RemoveAt(0);
             }

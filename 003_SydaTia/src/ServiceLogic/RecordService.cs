@@ -23,14 +23,14 @@ namespace SydaTia.ServiceLogic
             DirectoryInfo DirectoryInfo = new DirectoryInfo(System.IO.Path.Combine( BizVCInitTask.AppPath ,"RecordFiles"));
             foreach (DirectoryInfo folder in DirectoryInfo.GetDirectories())
             {
-                    // RecordTime uses "hh", a 12-hour clock with no AM/PM, so 14:05 and 02:05 both
-                    // show as "02:05"; sort on RecordDateTime instead.
+                    // RecordTime uses "HH", a 24-hour clock, so 14:05 shows as "14:05"; sort on
+                    // RecordDateTime instead.
                     recordList.Add(new RecordDataModel()
                     {
                         RecordDate = folder.CreationTime.ToString("yyyy-MM-dd"),
                         RecordName = folder.Name,
                         RecordPath = folder.FullName,
-                        RecordTime = folder.CreationTime.ToString("hh:mm"),
+                        RecordTime = folder.CreationTime.ToString("HH:mm"),
                         RecordDateTime = folder.CreationTime
                     }
                     );
