@@ -1194,6 +1194,10 @@ namespace SydaTia
                     {
                         exceptionMessage = this.FindResource("common_connectionFailed").ToString();
                     }
+                    else if (exception is SydaTia.Service.RalbeVikProxyServerException)
+                    {
+                        exceptionMessage = this.FindResource("ProxySettingWrong").ToString();
+                    }
                 }
                 else
                 {

@@ -924,6 +924,12 @@ namespace SydaTia
 
                 Environment.Exit(0); //退出整个应用程序
             }
+            else
+            {
+                this.autoUpdateDownloadingContainer.Visibility = Visibility.Collapsed;
+                this.autoUpdateBtn.Visibility = Visibility.Visible;
+                this.ShowMessageBox(this.FindResource("common_failed").ToString(), "");
+            }
         }
 
         static string GetFileName(string url, string httpWebRequestMethod = "HEAD")
@@ -944,7 +950,7 @@ namespace SydaTia
                         {
                             if (response.Headers["Location"] != null)
                             {
-                                return GetFileName(response.Headers["Location"], "HEAD");
+                                return GetFileName(new Uri(uri, response.Headers["Location"]).AbsoluteUri, "HEAD");
                             }
                         }
 

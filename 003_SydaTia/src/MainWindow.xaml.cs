@@ -327,7 +327,7 @@ namespace SydaTia
 
         public void HideLoadingBox()
         {
-            Mouse.OverrideCursor = Cursors.Arrow;
+            Mouse.OverrideCursor = null;
         }
         #endregion
 
@@ -665,8 +665,8 @@ namespace SydaTia
                                                                       {
                                                                           Func<string, string, bool> StartDefaultEmailApp = (mb, mn) =>
                                                                           {
-                                                                              mb = System.Web.HttpUtility.UrlEncode(mb);
-                                                                              string subject = System.Web.HttpUtility.UrlEncode( mn);
+                                                                              mb = Uri.EscapeDataString(mb);
+                                                                              string subject = Uri.EscapeDataString(mn ?? string.Empty);
                                                                               string url1 = string.Format(@"mailto:{0}?subject={1}&body={2}",
                                                                                       string.Empty,
                                                                                       subject,
@@ -1298,7 +1298,7 @@ namespace SydaTia
                             int index = contentDispositionHeader.IndexOf("filename=", StringComparison.CurrentCultureIgnoreCase);
                             if (index >= 0)
                             {
-                                result = contentDispositionHeader.Substring(index + "filename=".Length);
+                                result = contentDispositionHeader.Substring(index + "filename=".Length).Split(';')[0].Trim();
                             }
 
                             if (result.StartsWith("\"") && result.EndsWith("\""))
@@ -1466,8 +1466,8 @@ namespace SydaTia
                     //尝试调用默认邮件客户端
                     try
                     {
-                        mailBody = System.Web.HttpUtility.UrlEncode(mailBody);
-                        string subject = System.Web.HttpUtility.UrlEncode(InviteMeetingName);
+                        mailBody = Uri.EscapeDataString(mailBody);
+                        string subject = Uri.EscapeDataString(InviteMeetingName ?? string.Empty);
                         System.Diagnostics.Process.Start(string.Format(@"mailto:{0}?subject={1}&body={2}",
                                                                         string.Empty,
                                                                         subject,
