@@ -14,9 +14,9 @@ namespace SydaTia.Service
 {
     /// <summary>
     /// Typed HTTP client for one endpoint; every response body is deserialized as T, which must
-    /// derive from SimpleResult1.
+    /// derive from RemaindTimeResult.
     /// </summary>
-    public class BaseService1<T> : IDisposable where T : SimpleResult1
+    public class BaseService1<T> : IDisposable where T : RemaindTimeResult
     {
         protected HttpClient httpClient;
 

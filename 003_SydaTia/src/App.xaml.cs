@@ -327,7 +327,7 @@ namespace SydaTia
         /// <param name="meetingNo"></param>
         public bool GetConfRemaindTime(string meetingNo,string isStart)
         {
-            BaseService1<Models.Response.ResultWithData1<Models.Response.ConfRemaindTimerDataModel>> baseService = new BaseService1<Models.Response.ResultWithData1<Models.Response.ConfRemaindTimerDataModel>>("appapi/getConfRemaindTime");
+            BaseService1<Models.Response.RemaindTimeResultWithData<Models.Response.ConfRemaindTimerDataModel>> baseService = new BaseService1<Models.Response.RemaindTimeResultWithData<Models.Response.ConfRemaindTimerDataModel>>("appapi/getConfRemaindTime");
             Models.Request.ConfRemaindModels model = new Models.Request.ConfRemaindModels();
             model.meetingNumber = meetingNo;
             model.isStart = isStart;
@@ -335,7 +335,7 @@ namespace SydaTia
             Dictionary<string, string> paras = new Dictionary<string, string>();
             paras.Add("meetingNumber", model.meetingNumber);
             paras.Add("isStart", model.isStart);
-            Models.Response.ResultWithData1<Models.Response.ConfRemaindTimerDataModel> result = baseService.PostData(model);
+            Models.Response.RemaindTimeResultWithData<Models.Response.ConfRemaindTimerDataModel> result = baseService.PostData(model);
             if (result == null)
             {
                 return true;

@@ -63,9 +63,9 @@ namespace SydaTia.Tests
             }
         }
 
-        private ResultWithData1<ConfRemaindTimerDataModel> RemaindTime(string meetingNumber)
+        private RemaindTimeResultWithData<ConfRemaindTimerDataModel> RemaindTime(string meetingNumber)
         {
-            using (var service = new BaseService1<ResultWithData1<ConfRemaindTimerDataModel>>(root + "appapi/getConfRemaindTime"))
+            using (var service = new BaseService1<RemaindTimeResultWithData<ConfRemaindTimerDataModel>>(root + "appapi/getConfRemaindTime"))
             {
                 return service.PostData(new ConfRemaindModels { meetingNumber = meetingNumber, isStart = "true" });
             }

@@ -3,7 +3,7 @@ namespace SydaTia.Models.Response
     /// <summary>
     /// 简易结果
     /// </summary>
-    public class SimpleResult1
+    public class RemaindTimeResult
         {
         /// <summary>
         /// 状态码

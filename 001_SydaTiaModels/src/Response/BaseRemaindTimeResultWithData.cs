@@ -2,7 +2,7 @@ using SydaTia.Models;
 
 namespace SydaTia.Models.Response
 {
-    public abstract class BaseResultWithData1<T> : SimpleResult1
+    public abstract class BaseRemaindTimeResultWithData<T> : RemaindTimeResult
     {
         public T Data
         {
