@@ -33,7 +33,7 @@ namespace SydaTia.Service
         {
             get
             {
-                // An empty address returns an empty string, which BaseService1 treats as no proxy.
+                // An empty address returns an empty string, which the services treat as no proxy.
                 if (string.IsNullOrEmpty(UrlAddress))
                 {
                     return string.Empty;

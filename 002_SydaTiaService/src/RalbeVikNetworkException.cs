@@ -19,7 +19,7 @@ namespace SydaTia.Service
     }
 
     /// <summary>
-    /// Also thrown by BaseService1 to wrap any request or parse failure, not only loss of
+    /// Also thrown by RemaindTimeService to wrap any request or parse failure, not only loss of
     /// connectivity.
     /// </summary>
     public class RalbeVikNetworkException : RalbeVikException

@@ -327,7 +327,7 @@ namespace SydaTia
         /// <param name="meetingNo"></param>
         public bool GetConfRemaindTime(string meetingNo,string isStart)
         {
-            BaseService1<Models.Response.RemaindTimeResultWithData<Models.Response.ConfRemaindTimerDataModel>> baseService = new BaseService1<Models.Response.RemaindTimeResultWithData<Models.Response.ConfRemaindTimerDataModel>>("appapi/getConfRemaindTime");
+            RemaindTimeService<Models.Response.RemaindTimeResultWithData<Models.Response.ConfRemaindTimerDataModel>> baseService = new RemaindTimeService<Models.Response.RemaindTimeResultWithData<Models.Response.ConfRemaindTimerDataModel>>("appapi/getConfRemaindTime");
             Models.Request.ConfRemaindModels model = new Models.Request.ConfRemaindModels();
             model.meetingNumber = meetingNo;
             model.isStart = isStart;

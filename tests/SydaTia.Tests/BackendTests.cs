@@ -15,7 +15,7 @@ using Xunit;
 namespace SydaTia.Tests
 {
     /// <summary>
-    /// The client's calls through BaseService/BaseService1 against the backend stand-in
+    /// The client's calls through BaseService/RemaindTimeService against the backend stand-in
     /// (stubs/ApiServer), with the models built the way 003's ServiceLogic builds them.
     /// </summary>
     public class BackendTests : IDisposable
@@ -65,7 +65,7 @@ namespace SydaTia.Tests
 
         private RemaindTimeResultWithData<ConfRemaindTimerDataModel> RemaindTime(string meetingNumber)
         {
-            using (var service = new BaseService1<RemaindTimeResultWithData<ConfRemaindTimerDataModel>>(root + "appapi/getConfRemaindTime"))
+            using (var service = new RemaindTimeService<RemaindTimeResultWithData<ConfRemaindTimerDataModel>>(root + "appapi/getConfRemaindTime"))
             {
                 return service.PostData(new ConfRemaindModels { meetingNumber = meetingNumber, isStart = "true" });
             }

@@ -64,7 +64,7 @@ namespace SydaTia.Tests
         {
             Assert.Throws<RalbeVikInternalServerException>(() => Service(root + "500").PostData(Data));
             Assert.Throws<RalbeVikProxyServerException>(() => Service(root + "407").PostData(Data));
-            Assert.Throws<RalbeVikProxyServerException>(() => new BaseService1<RemaindTimeResult>(root + "407").PostData(Data));
+            Assert.Throws<RalbeVikProxyServerException>(() => new RemaindTimeService<RemaindTimeResult>(root + "407").PostData(Data));
             Assert.Null(Service(root + "404").PostData(Data));
             Assert.Throws<RalbeVikNetworkException>(() => Service(closed).PostData(Data));
         }
@@ -87,7 +87,7 @@ namespace SydaTia.Tests
             var name = new LoginModel { LoginName = "Tom & Jerry #1=a+b" };
             Service(root + "404").GetData(name);
             Assert.Equal(name.LoginName, sentLoginName);
-            new BaseService1<RemaindTimeResult>(root + "404").GetData(name);
+            new RemaindTimeService<RemaindTimeResult>(root + "404").GetData(name);
             Assert.Equal(name.LoginName, sentLoginName);
         }
 
@@ -95,7 +95,7 @@ namespace SydaTia.Tests
         public async Task Download()
         {
             await Assert.ThrowsAsync<InvalidOperationException>(() => Service(root + "404").Download(root + "404", null, new MemoryStream(), CancellationToken.None));
-            await Assert.ThrowsAsync<RalbeVikProxyServerException>(() => new BaseService1<RemaindTimeResult>(root + "407").Download(root + "407", null, new MemoryStream(), CancellationToken.None));
+            await Assert.ThrowsAsync<RalbeVikProxyServerException>(() => new RemaindTimeService<RemaindTimeResult>(root + "407").Download(root + "407", null, new MemoryStream(), CancellationToken.None));
             await Assert.ThrowsAnyAsync<OperationCanceledException>(() => Service(root + "200").Download(root + "200", null, new MemoryStream(), new CancellationToken(true)));
         }
 

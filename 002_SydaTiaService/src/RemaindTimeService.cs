@@ -16,7 +16,7 @@ namespace SydaTia.Service
     /// Typed HTTP client for one endpoint; every response body is deserialized as T, which must
     /// derive from RemaindTimeResult.
     /// </summary>
-    public class BaseService1<T> : IDisposable where T : RemaindTimeResult
+    public class RemaindTimeService<T> : IDisposable where T : RemaindTimeResult
     {
         protected HttpClient httpClient;
 
@@ -34,7 +34,7 @@ namespace SydaTia.Service
 
         #endregion
 
-        private BaseService1()
+        private RemaindTimeService()
         {
 
         }
@@ -43,7 +43,7 @@ namespace SydaTia.Service
         /// 初始化
         /// </summary>
         /// <param name="url"></param>
-        public BaseService1(string url)
+        public RemaindTimeService(string url)
         {
             // Construction fails fast with RalbeVikNetworkException when the machine reports no
             // connection, so no request is ever attempted offline.
