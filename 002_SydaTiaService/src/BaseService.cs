@@ -36,7 +36,7 @@ namespace SydaTia.Service
         public const string SuccessResult = "success";
         #endregion
 
-        #region Propertites
+        #region Properties
         protected String Url;
         protected Logger logger = LogManager.GetCurrentClassLogger();
         #endregion
@@ -106,7 +106,7 @@ namespace SydaTia.Service
                 }
                 var contentLength = response.Content.Headers.ContentLength ?? -1;
                 var canReportProgress = contentLength != -1 && progress != null;
-                using (var read = await response.Content.ReadAsStreamAsync())
+                using (var stream = await response.Content.ReadAsStreamAsync())
                 {
                     long total = 0;
                     var buffer = new byte[4096];
@@ -117,7 +117,7 @@ namespace SydaTia.Service
                         // the copy between chunks and the OperationCanceledException goes to the
                         // catch below.
                         token.ThrowIfCancellationRequested();
-                        var read_count = await read.ReadAsync(buffer, 0, buffer.Length);
+                        var read_count = await stream.ReadAsync(buffer, 0, buffer.Length);
                         if (read_count == 0)
                         {
                             isMoreToRead = false;
@@ -129,7 +129,7 @@ namespace SydaTia.Service
 
                             await writer.WriteAsync(data, 0, read_count);
 
-                            total += read_count; ;
+                            total += read_count;
                             if (canReportProgress)
                             {
                                 // Percent of the declared length, e.g. 8192 of 16384 bytes gives

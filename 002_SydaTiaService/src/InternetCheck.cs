@@ -36,8 +36,8 @@ namespace SydaTia.Service
                 Ping objPingSender = new Ping();
 
                 //Ping选项设置
-                PingOptions objPinOotions = new PingOptions();
-                objPinOotions.DontFragment = true;              // 设置数据包不要分段
+                PingOptions objPingOptions = new PingOptions();
+                objPingOptions.DontFragment = true;              // 设置数据包不要分段
 
                 // An empty payload gives a zero-length echo buffer.
                 string data = "";
@@ -45,9 +45,9 @@ namespace SydaTia.Service
                 // A 120 ms timeout means slow but reachable hosts also report false.
                 int intTimeout = 120;                           // 超时时间，单位ms
 
-                PingReply objPinReply = objPingSender.Send(strIpOrDName, intTimeout, buffer, objPinOotions);            // Ping
+                PingReply objPingReply = objPingSender.Send(strIpOrDName, intTimeout, buffer, objPingOptions);            // Ping
                 objPingSender.Dispose();
-                string strInfo = objPinReply.Status.ToString();
+                string strInfo = objPingReply.Status.ToString();
                 if (strInfo == "Success")
                     return true;
                 return false;

@@ -74,7 +74,7 @@ namespace SydaTia.Service
                 _onRecordDone = recordDone;
             }
             // Initialized is true only when both SDK init and auth return 0.
-            _bInitialized = 0 == Init(_language) ? true : false;
+            _bInitialized = 0 == Init(_language);
         }
 
         private int Init(string language)
@@ -127,7 +127,7 @@ namespace SydaTia.Service
             if (!_bInitialized)
             {
                 res = Init(_language);
-                _bInitialized = 0 == res ? true : false;
+                _bInitialized = 0 == res;
             }
             if (!_bInitialized)
             {
@@ -158,7 +158,7 @@ namespace SydaTia.Service
                 throw new RalbeVikSDKException(result.ToString());
             }
             // Always true here, since any nonzero result has already thrown.
-            return result == 0 ? true : false;
+            return result == 0;
         }
 
         /// <summary>
@@ -188,7 +188,7 @@ namespace SydaTia.Service
                 logger.Error("加入会议失败：" + result);
                 throw new RalbeVikSDKException(result.ToString());
             }
-            return result == 0 ? true : false;
+            return result == 0;
         }
 
         /// <summary>

@@ -20,7 +20,7 @@ namespace SydaTia.Service
     {
         protected HttpClient httpClient;
 
-        #region  Poperties
+        #region Properties
 
         public const string SuccessResult = "success";
 
@@ -125,7 +125,6 @@ namespace SydaTia.Service
                             }
                         }
                     }
-                    buffer = null;
                 }
             }
             catch (Exception ex)
@@ -170,7 +169,7 @@ namespace SydaTia.Service
                     // is not used to pick a type.
                     var jResult = JsonConvert.DeserializeObject<T>(result, ResponseSettings);
                     logger.Info(result);
-                    return jResult as T;
+                    return jResult;
                 }
                 else if (response.StatusCode == System.Net.HttpStatusCode.ProxyAuthenticationRequired)
                 {
@@ -219,7 +218,7 @@ namespace SydaTia.Service
                     }
                     var jResult = JsonConvert.DeserializeObject<T>(result, ResponseSettings);
                     logger.Info(result);
-                    return jResult as T;
+                    return jResult;
                 }
                 else if (response.StatusCode == System.Net.HttpStatusCode.ProxyAuthenticationRequired)
                 {
