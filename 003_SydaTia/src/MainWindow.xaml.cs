@@ -663,16 +663,16 @@ namespace SydaTia
                                                                   {
                                                                       try
                                                                       {
-                                                                          Func<string, string, bool> StartDefaultEmailApp = (mb, mn) =>
+                                                                          Func<string, string, bool> StartDefaultEmailApp = (body, title) =>
                                                                           {
-                                                                              mb = Uri.EscapeDataString(mb);
-                                                                              string subject = Uri.EscapeDataString(mn ?? string.Empty);
-                                                                              string url1 = string.Format(@"mailto:{0}?subject={1}&body={2}",
+                                                                              body = Uri.EscapeDataString(body);
+                                                                              string subject = Uri.EscapeDataString(title ?? string.Empty);
+                                                                              string mailtoUrl = string.Format(@"mailto:{0}?subject={1}&body={2}",
                                                                                       string.Empty,
                                                                                       subject,
-                                                                                      mb
+                                                                                      body
                                                                                       );
-                                                                              System.Diagnostics.Process.Start(url1);      
+                                                                              System.Diagnostics.Process.Start(mailtoUrl);      
                                                                               return true;
                                                                           };
                                                                           StartDefaultEmailApp(mailBody, InviteMeetingName);     
@@ -713,10 +713,10 @@ namespace SydaTia
 
                         string inviteMeetingParam = InviteMeetingNumber + "$" + culture;
 
-                        Task.Factory.StartNew(par =>
+                        Task.Factory.StartNew(meetingInfo =>
                         {
-                            var ps = par.ToString().Split('$');
-                            var meetingNumber = ps[0];
+                            var paras = meetingInfo.ToString().Split('$');
+                            var meetingNumber = paras[0];
                             var meetingDetail = App.ConferenceService.GetConfByMeetingNumberWithoutLogin(meetingNumber);
 
                             if (meetingDetail != null)
