@@ -288,7 +288,7 @@ namespace SydaTia
             brush.Stretch = Stretch.Uniform;
             this.settingContainer.Background = brush;
 
-            var unmanagedWindowHandle = new System.Windows.Interop.WindowInteropHelper((Window)this).Handle;
+            var unmanagedWindowHandle = new System.Windows.Interop.WindowInteropHelper(this).Handle;
             App.ConferenceService.ShowSettingDlg(unmanagedWindowHandle, (int)Application.Current.MainWindow.Top, (int)Application.Current.MainWindow.Left + 90, true);
         }
         #endregion
@@ -737,8 +737,7 @@ namespace SydaTia
                                 this.copyMsgContent.Document.Blocks.Clear();
                                 this.copyMsgContent.Document.Blocks.Add(para);
 
-                                string url = detail.JoinUrl;
-                                this.copyMsgLink.Text = url;
+                                this.copyMsgLink.Text = detail.JoinUrl;
                             }), meetingDetail);
                         }, inviteMeetingParam);
                         break;
@@ -993,8 +992,7 @@ namespace SydaTia
 
         private void delAppointmentOKBtn_Click(object sender, RoutedEventArgs e)
         {
-            DeleteOperationType t = DeleteOperType;
-            switch (t)
+            switch (DeleteOperType)
             {
                 case DeleteOperationType.Appointment:
                     var cancelResult = App.ConferenceService.CancelConf(this.delAppointmentOKBtn.Tag.ToString());
@@ -1287,8 +1285,7 @@ namespace SydaTia
                         {
                             if (httpResponse.Headers["Location"] != null)
                             {
-                                result = GetFileName(new Uri(u, httpResponse.Headers["Location"]).AbsoluteUri, "HEAD");
-                                return result;
+                                return GetFileName(new Uri(u, httpResponse.Headers["Location"]).AbsoluteUri, "HEAD");
                             }
                         }
 
