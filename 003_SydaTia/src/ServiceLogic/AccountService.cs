@@ -139,9 +139,9 @@ namespace SydaTia.ServiceLogic
             using (var vBaseService = new BaseService<SimpleResult>("appapi/zsconfModify"))
             {
                 ZSConfDataModel vZSConfDataModel = new ZSConfDataModel(App.UserName, App.Password);
-                vZSConfDataModel.OptionJbh = vModel.OptionJbh ? 1 : 0;
-                vZSConfDataModel.OptionVideoHost = vModel.OptionVideoHost ? 1 : 2;
-                vZSConfDataModel.OptionVideoParticipants = vModel.OptionVideoParticipants?1:2;
+                vZSConfDataModel.OptionJbh = vModel.OptionJbh ? (int)OptionJbhStatus.Yes : (int)OptionJbhStatus.No;
+                vZSConfDataModel.OptionVideoHost = vModel.OptionVideoHost ? (int)OptionVideoHostStatus.Yes : (int)OptionVideoHostStatus.No;
+                vZSConfDataModel.OptionVideoParticipants = vModel.OptionVideoParticipants ? (int)OptionVideoParticipantsStatus.Yes : (int)OptionVideoParticipantsStatus.No;
                 vZSConfDataModel.HostKey = vModel.HostKey;
                 vZSConfDataModel.MeetingNumber = vModel.MeetingNumber;
 
