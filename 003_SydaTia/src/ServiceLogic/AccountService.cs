@@ -182,9 +182,9 @@ namespace SydaTia.ServiceLogic
                 {
                     return imagePath;
                 }
-                System.IO.FileInfo vFileInfo2 = new FileInfo(vImagePathTemp);
+                System.IO.FileInfo vFileInfoTemp = new FileInfo(vImagePathTemp);
                 // the quality is lowered in steps of 10, to no less than 10
-                if (vFileInfo2.Length > 256 * 1024 && compressRatio > 10)
+                if (vFileInfoTemp.Length > 256 * 1024 && compressRatio > 10)
                 {
                     return CompressImageToAvalialeSize(imagePath,compressRatio - 10);
                 }
@@ -203,16 +203,16 @@ namespace SydaTia.ServiceLogic
         /// </summary>
         /// <param name="sFile">原图片路径，如：c:\test.jpg</param>
         /// <param name="outPath">输出路径：如：d:\test.jpg</param>
-        /// <param name="flag">压缩质量 1-100</param>
+        /// <param name="quality">压缩质量 1-100</param>
         /// <returns></returns>
-        public static bool GetPicThumbnail(string sFile, string outPath, int flag)
+        public static bool GetPicThumbnail(string sFile, string outPath, int quality)
         {
             System.Drawing.Image image = System.Drawing.Image.FromFile(sFile);
             ImageFormat tFormat = image.RawFormat;
 
             EncoderParameters ep = new EncoderParameters();
             long[] qy = new long[1];
-            qy[0] = flag;     //设置压缩的比例1-100
+            qy[0] = quality;     //设置压缩的比例1-100
             EncoderParameter eParam = new EncoderParameter(System.Drawing.Imaging.Encoder.Quality, qy);
             ep.Param[0] = eParam;
             try
