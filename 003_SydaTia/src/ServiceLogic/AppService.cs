@@ -35,8 +35,8 @@ namespace SydaTia.ServiceLogic
         {
             using (var vBaseService = new BaseService<CheckingVerstionResult>("clientapi/checkVersion"))
             {
-                var url = new CheckUpdateModel(SydaTia.Service.Config.GetInstance());
-                var result = vBaseService.GetData(url);
+                var checkUpdateModel = new CheckUpdateModel(SydaTia.Service.Config.GetInstance());
+                var result = vBaseService.GetData(checkUpdateModel);
                 if (result.HandleResult())
                 {
                     return result;
