@@ -315,11 +315,11 @@ namespace SydaTia.ServiceLogic
 
                 }
             }
-            catch (RalbeVikProxyServerException e)
+            catch (RalbeVikProxyServerException)
             {
                 return false;
             }
-            catch (Exception ex) { throw; }
+            catch (Exception) { throw; }
             return true;
         }
     }
