@@ -20,8 +20,8 @@ namespace SydaTia.ServiceLogic
             var recordList = new List<RecordDataModel>();
             // GetDirectories throws if RecordFiles does not exist, so the folder must be created
             // before this is called.
-            DirectoryInfo DirectoryInfo = new DirectoryInfo(System.IO.Path.Combine( BizVCInitTask.AppPath ,"RecordFiles"));
-            foreach (DirectoryInfo folder in DirectoryInfo.GetDirectories())
+            DirectoryInfo recordFilesDirectory = new DirectoryInfo(System.IO.Path.Combine( BizVCInitTask.AppPath ,"RecordFiles"));
+            foreach (DirectoryInfo folder in recordFilesDirectory.GetDirectories())
             {
                     // RecordTime uses "HH", a 24-hour clock, so 14:05 shows as "14:05"; sort on
                     // RecordDateTime instead.
