@@ -215,12 +215,12 @@ namespace SydaTia.ServiceLogic
             // The trimmed number is used for the server check, the join and the history entry
             // alike.
             conferenceID = conferenceID.Trim();
-            String meetingid = String.Empty;
+            String message = String.Empty;
             String topic = String.Empty;
             // The join proceeds only when the server reports status 100. Otherwise nothing is
             // prepared and nothing is saved to history; GetJoinInfo's message output receives the
-            // local variable meetingid, which is then discarded.
-            if (App.ConferenceService.GetJoinInfo(conferenceID, ref meetingid, ref topic))
+            // local variable message, which is then discarded.
+            if (App.ConferenceService.GetJoinInfo(conferenceID, ref message, ref topic))
             {
                 // 准备会议参数
                 App.PrepareMeeting(conferenceID);
@@ -447,9 +447,9 @@ namespace SydaTia.ServiceLogic
                 var queryData = new QueryRoomsWithConfsModel(App.UserName, App.Password);
                 // The end is local midnight after the start's local date, computed before any UTC
                 // conversion. The start, by contrast, is the exact time rather than midnight.
-                var en = theStartTime.Date.AddHours(24);
+                var dayEnd = theStartTime.Date.AddHours(24);
                 queryData.StartTime = theStartTime.ToUniversalTime().ToString("yyyy-MM-dd HH:mm:ss");
-                queryData.EndTime = en.ToUniversalTime().ToString("yyyy-MM-dd HH:mm:ss");
+                queryData.EndTime = dayEnd.ToUniversalTime().ToString("yyyy-MM-dd HH:mm:ss");
                 // DateTime.MinValue means "no expected time", so the field is left unset. Likewise
                 // a duration or participant count of zero or less is not sent.
                 if (expectedTime != DateTime.MinValue)
@@ -474,9 +474,9 @@ namespace SydaTia.ServiceLogic
                 {
                     foreach (var it in ret.Data)
                     {
-                        foreach (var it2 in it.Confs)
+                        foreach (var conf in it.Confs)
                         {
-                            it2.StartTime = it2.StartTime.ToLocalTime();
+                            conf.StartTime = conf.StartTime.ToLocalTime();
                         }
                     }
                     // The sort by RoomParties is ascending and applies only to the current page
