@@ -218,12 +218,12 @@ namespace SydaTia
                 datePicker.SetDate(meetingCalendar.SelectedDate);
                 debugger.Debug("Finished SetDate");
 
-                DateTime today;
+                DateTime nextHour;
                 DateTime startTime;
                 // This rounds to the next full hour: 14:20 gives 15:00. At 23:30 it gives 00:00 of
                 // the next day, because the hour is added before the date parts are taken.
-                today = DateTime.Now.AddHours(1);
-                startTime = new DateTime(today.Year, today.Month, today.Day, today.Hour, 0, 0);
+                nextHour = DateTime.Now.AddHours(1);
+                startTime = new DateTime(nextHour.Year, nextHour.Month, nextHour.Day, nextHour.Hour, 0, 0);
                 timeInput.SetTime(startTime);
                 hourInput.SetNumber(1);
                 minuteInput.SetNumber(0);
@@ -325,7 +325,7 @@ namespace SydaTia
             this.datePicker.SetStartDate(DateTime.Now);
         }
 
-        private void meetingCalendar_SelectedDateChanged(DateTime obj)
+        private void meetingCalendar_SelectedDateChanged(DateTime selectedDate)
         {
             // Tag must hold the MainWindow. Otherwise parent is null and the next line throws.
             MainWindow parent = Tag as MainWindow;
@@ -333,7 +333,7 @@ namespace SydaTia
 
             GetMeetingList(meetingCalendar.SelectedDate, true);
            
-            DateTime selectValue = obj;
+            DateTime selectValue = selectedDate;
             // A calendar day at or before now, including today at midnight, is replaced by the
             // next full hour. Picking today at 14:20 therefore starts at 15:00.
             if (selectValue <= DateTime.Now)
@@ -552,12 +552,12 @@ namespace SydaTia
 
     
         //Update room list when date/time/topic changed to update room availablity for "my meetings" tab
-        private void timeInput_SelectedTimeChanged(DateTime obj)
+        private void timeInput_SelectedTimeChanged(DateTime selectedTime)
         {
             UpdateAvailableRooms();
         }
 
-        private void hourInput_SelectedNumberChanged(int obj)
+        private void hourInput_SelectedNumberChanged(int selectedNumber)
         {
             UpdateAvailableRooms();
         }
@@ -574,14 +574,14 @@ namespace SydaTia
             var resultList = new List<Appointment>();
             // Only the date part of the calendar selection is sent. The end time is built from the
             // start time plus Duration minutes.
-            var rooms = App.ConferenceService.GetRoomConfs(roomId, meetingCalendar.SelectedDate.Date);
-            foreach (var room in rooms)
+            var roomConfs = App.ConferenceService.GetRoomConfs(roomId, meetingCalendar.SelectedDate.Date);
+            foreach (var conf in roomConfs)
             {
                 Appointment newInfo = new Appointment
                 {
-                    StartTime = room.StartTime,
-                    EndTime = room.StartTime.AddMinutes(room.Duration),
-                    ConfName = room.ConfName,
+                    StartTime = conf.StartTime,
+                    EndTime = conf.StartTime.AddMinutes(conf.Duration),
+                    ConfName = conf.ConfName,
                 };
                 resultList.Add(newInfo);
             }
@@ -846,7 +846,7 @@ namespace SydaTia
             }
         }
 
-        private void ConfDurationChanged(int num)
+        private void ConfDurationChanged(int selectedNumber)
         {
             UpdateAvailableRooms();
         }
