@@ -20,7 +20,7 @@ namespace SydaTia
             DependencyProperty.Register("ControlStatus", typeof(AppointmentControlStatus), typeof(AppointmentControl),
             new PropertyMetadata(AppointmentControlStatus.AddNew));
 
-        #region category a, prop
+        #region prop
         public enum AppointmentControlStatus
         {
             AddNew,
