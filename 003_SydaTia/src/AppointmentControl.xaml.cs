@@ -384,7 +384,7 @@ namespace SydaTia
         /// </summary>
         private void okBtn_Click(object sender, RoutedEventArgs e)
         {
-            string hangid = "";
+            string errorStatus = "";
             MainWindow parent = Tag as MainWindow;
             
             //Topic cannot be empty
@@ -427,7 +427,7 @@ namespace SydaTia
             BizDebugger debugger = new BizDebugger();
 
             parent.ShowLoadingBox();
-            bool flag = false;
+            bool success = false;
             string tmpMeetingNumber = "";
             switch (ControlStatus)
             {
@@ -436,18 +436,18 @@ namespace SydaTia
                     {
                         // availableParties and RoomsCapacityList are filled in the same loop, so
                         // the selected index maps one-to-one to a capacity entry. With no room
-                        // selected flag stays false and the reservation error is shown.
+                        // selected success stays false and the reservation error is shown.
                         if (availableParties.SelectedIndex >= 0)
                         {
                             ConfInfo.ConfNumParties = RoomsCapacityList[availableParties.SelectedIndex].Parties;
                             // tmpMeetingNumber receives the new meeting number used for the
-                            // invitation. hangid is read only when the call fails.
-                            flag = App.ConferenceService.ShareUserConfReservation(ConfInfo, ref tmpMeetingNumber, out hangid);
+                            // invitation. errorStatus is read only when the call fails.
+                            success = App.ConferenceService.ShareUserConfReservation(ConfInfo, ref tmpMeetingNumber, out errorStatus);
                         }
                     }
                     else if (App.AccountType == AccountType.Exclusive)
                     {
-                        flag = App.ConferenceService.ConfReservation(ConfInfo, ref tmpMeetingNumber, out hangid);
+                        success = App.ConferenceService.ConfReservation(ConfInfo, ref tmpMeetingNumber, out errorStatus);
                     }
                     break;
                 case AppointmentControlStatus.Edit:
@@ -456,11 +456,11 @@ namespace SydaTia
                     tmpMeetingNumber = ConfInfo.MeetingNumber;
                     if (App.AccountType == AccountType.Sharing)
                     {
-                        flag = App.ConferenceService.ShareconfModify(ConfInfo);
+                        success = App.ConferenceService.ShareconfModify(ConfInfo);
                     }
                     else if (App.AccountType == AccountType.Exclusive)
                     {
-                        flag = App.ConferenceService.ConfModify(ConfInfo);
+                        success = App.ConferenceService.ConfModify(ConfInfo);
                     }
                     break;
                 default:
@@ -468,7 +468,7 @@ namespace SydaTia
             }
             debugger.Debug("---okBtn_Click--- Finished call ConfReservation API" );
 
-            if (flag)
+            if (success)
             {
                 parent.InviteMeetingNumber = tmpMeetingNumber;
                 parent.InviteMeetingName = txtTopic.Text;
@@ -516,9 +516,9 @@ namespace SydaTia
                 switch (ControlStatus)
                 {
                     case AppointmentControlStatus.AddNew:
-                        // A hangid of "202" shows the "already exists" message, whatever the
+                        // An errorStatus of "202" shows the "already exists" message, whatever the
                         // account type.
-                        if (hangid.Equals("202"))
+                        if (errorStatus.Equals("202"))
                         {
                             parent.ShowMessageBox(FindResource("appointment_haveExisted").ToString(), "");
                         }
