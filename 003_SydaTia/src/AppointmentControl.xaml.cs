@@ -436,7 +436,7 @@ namespace SydaTia
                     {
                         // availableParties and RoomsCapacityList are filled in the same loop, so
                         // the selected index maps one-to-one to a capacity entry. With no room
-                        // selected success stays false and the reservation error is shown.
+                        // selected, success stays false and the reservation error is shown.
                         if (availableParties.SelectedIndex >= 0)
                         {
                             ConfInfo.ConfNumParties = RoomsCapacityList[availableParties.SelectedIndex].Parties;
