@@ -28,7 +28,7 @@ namespace SydaTia.Converters
                         // short date in the current culture is used instead.
                         result = dateTime.ToString("D", cultureInfo) + " " + dateTime.ToString("dddd", cultureInfo);
                     }
-                    catch(Exception ex)
+                    catch(Exception)
                     {
                         result = dateTime.ToString("d") + " " + dateTime.ToString("dddd");
                         LogManager.GetCurrentClassLogger().Error("result:" + result);
