@@ -71,7 +71,7 @@ namespace SydaTia
             trayIcon = new NotifyIcon() { Icon = Icon.ExtractAssociatedIcon(System.Windows.Forms.Application.ExecutablePath), Text = this.TryFindResource("ApplicationName").ToString() };
             trayIcon.Visible = true;
             trayIcon.Click += new EventHandler(TrayIcon_Click);
-            System.Windows.Forms.ContextMenu ctrMenu = new System.Windows.Forms.ContextMenu();
+            System.Windows.Forms.ContextMenu contextMenu = new System.Windows.Forms.ContextMenu();
             MenuItem exitItem = new MenuItem();
             exitItem.Text = this.TryFindResource("toolbarMenuExit").ToString();
             exitItem.Click += new EventHandler((object sender, EventArgs args) =>
@@ -80,18 +80,18 @@ namespace SydaTia
                 });
             MenuItem switchItem = new MenuItem();
             switchItem.Text = this.TryFindResource("toolbarMenuSwitchLang").ToString();
-            MenuItem childItem1 = new MenuItem();
-            childItem1.Text = "English";
-            childItem1.Click += SwitchEnglishItem_Click;
-            MenuItem childItem2 = new MenuItem();
-            childItem2.Text = "中文(简体)";
-            childItem2.Click += SwitchChsItem_Click;
-            switchItem.MenuItems.Add(childItem1);
-            switchItem.MenuItems.Add(childItem2);
-            ctrMenu.MenuItems.Add(switchItem);
-            ctrMenu.MenuItems.Add(exitItem);            
+            MenuItem englishItem = new MenuItem();
+            englishItem.Text = "English";
+            englishItem.Click += SwitchEnglishItem_Click;
+            MenuItem chsItem = new MenuItem();
+            chsItem.Text = "中文(简体)";
+            chsItem.Click += SwitchChsItem_Click;
+            switchItem.MenuItems.Add(englishItem);
+            switchItem.MenuItems.Add(chsItem);
+            contextMenu.MenuItems.Add(switchItem);
+            contextMenu.MenuItems.Add(exitItem);            
 
-            trayIcon.ContextMenu = ctrMenu;
+            trayIcon.ContextMenu = contextMenu;
         }
 
         void TrayIcon_Click(object sender, EventArgs e)
@@ -311,11 +311,11 @@ namespace SydaTia
 
         public void Timer_RemaindTime(object sender, EventArgs e)
         {
-            System.Windows.Threading.DispatcherTimer ctm = (System.Windows.Threading.DispatcherTimer)sender;
-            if(ctm.IsEnabled)
+            System.Windows.Threading.DispatcherTimer timer = (System.Windows.Threading.DispatcherTimer)sender;
+            if(timer.IsEnabled)
             {
-                ctm.Stop();
-                int excessime = Convert.ToInt32(ctm.Tag);                
+                timer.Stop();
+                int excessime = Convert.ToInt32(timer.Tag);                
                 LibsHelper.MessageBoxWnd("", string.Format(this.FindResource("confTimer_Remaind").ToString(), excessime));                
             }
         }
@@ -327,7 +327,7 @@ namespace SydaTia
         /// <param name="meetingNo"></param>
         public bool GetConfRemaindTime(string meetingNo,string isStart)
         {
-            RemaindTimeService<Models.Response.RemaindTimeResultWithData<Models.Response.ConfRemaindTimerDataModel>> baseService = new RemaindTimeService<Models.Response.RemaindTimeResultWithData<Models.Response.ConfRemaindTimerDataModel>>("appapi/getConfRemaindTime");
+            RemaindTimeService<Models.Response.RemaindTimeResultWithData<Models.Response.ConfRemaindTimerDataModel>> remaindTimeService = new RemaindTimeService<Models.Response.RemaindTimeResultWithData<Models.Response.ConfRemaindTimerDataModel>>("appapi/getConfRemaindTime");
             Models.Request.ConfRemaindModels model = new Models.Request.ConfRemaindModels();
             model.meetingNumber = meetingNo;
             model.isStart = isStart;
@@ -335,7 +335,7 @@ namespace SydaTia
             Dictionary<string, string> paras = new Dictionary<string, string>();
             paras.Add("meetingNumber", model.meetingNumber);
             paras.Add("isStart", model.isStart);
-            Models.Response.RemaindTimeResultWithData<Models.Response.ConfRemaindTimerDataModel> result = baseService.PostData(model);
+            Models.Response.RemaindTimeResultWithData<Models.Response.ConfRemaindTimerDataModel> result = remaindTimeService.PostData(model);
             if (result == null)
             {
                 return true;
@@ -401,7 +401,7 @@ namespace SydaTia
                     App.ConfRemaindTimer.Stop();
                 }
             }
-            if (app.GetConfRemaindTime(meetingNo,"true") == false)
+            if (!app.GetConfRemaindTime(meetingNo,"true"))
             {
                 ReleaseMeeting();
                 return false;
@@ -426,7 +426,7 @@ namespace SydaTia
                     App.ConfRemaindTimer.Stop();
                 }
             }
-            if (app.GetConfRemaindTime(meetingNo,"false") == false)
+            if (!app.GetConfRemaindTime(meetingNo,"false"))
             {
                 ReleaseMeeting();
                 return false;
@@ -831,12 +831,12 @@ namespace SydaTia
 
         public static void DoEvents()
         {
-            DispatcherFrame df = new DispatcherFrame();
-            DispatcherOperation dop = Dispatcher.CurrentDispatcher.BeginInvoke(
-                                 DispatcherPriority.Background, exitFrameCallback, df);
-            Dispatcher.PushFrame(df);
-            if (dop.Status != DispatcherOperationStatus.Completed)
-                dop.Abort();
+            DispatcherFrame frame = new DispatcherFrame();
+            DispatcherOperation operation = Dispatcher.CurrentDispatcher.BeginInvoke(
+                                 DispatcherPriority.Background, exitFrameCallback, frame);
+            Dispatcher.PushFrame(frame);
+            if (operation.Status != DispatcherOperationStatus.Completed)
+                operation.Abort();
         }
         private static object ExitFrame(object state)
         {
@@ -861,23 +861,23 @@ namespace SydaTia
         {
             if (!string.IsNullOrEmpty(arg))
             {
-                int i = 0;
+                int protocalType = 0;
                 if (arg.IndexOf("/start?", StringComparison.OrdinalIgnoreCase) > 0)
                 {
-                    i = 1;
+                    protocalType = 1;
                 }
                 else if (arg.IndexOf("/join?", StringComparison.OrdinalIgnoreCase) > 0)
                 {
-                    i = 2;
+                    protocalType = 2;
                 }
                 else if (arg.IndexOf("/appsso?", StringComparison.OrdinalIgnoreCase) > 0)
                 {
-                    i = 3;
+                    protocalType = 3;
                 }
                 int pos = arg.IndexOf('?');
-                string s = arg.Substring(pos + 1);
+                string query = arg.Substring(pos + 1);
                 
-                string[] strParameters = s.Split(new char[] { '&' });
+                string[] strParameters = query.Split(new char[] { '&' });
 
                 ProtocalData = new ProtocalModel();
                 foreach (string ps in strParameters)
@@ -925,7 +925,7 @@ namespace SydaTia
                         }                                                  
                     }
                 }
-                ProtocalData.ProtocalType = i;
+                ProtocalData.ProtocalType = protocalType;
             }
         }
 
@@ -1000,12 +1000,12 @@ namespace SydaTia
                 logger.Info("Record file generated:" + Marshal.PtrToStringAuto(szPath));
             };
 
-            LibsHelper.CallbackDelegateAuthenticationReturn callback = null;
+            LibsHelper.CallbackDelegateAuthenticationReturn callbackOnAuthenticationReturn = null;
             if (ProtocalData != null)
             {
                 // Only a start or join link hides the windows until the meeting ends; SSO (3) starts no meeting.
                 AppStartedByProtocal = ProtocalData.ProtocalType == 1 || ProtocalData.ProtocalType == 2;
-                callback = (int result) =>
+                callbackOnAuthenticationReturn = (int result) =>
                 {
                     if (result == 0)
                     {
@@ -1051,7 +1051,7 @@ namespace SydaTia
                     // App starts by protocal switch account and set callback
                     if (!SwitchAccount(true))
                     {
-                        callback = null;
+                        callbackOnAuthenticationReturn = null;
                     }
                 }
                 else if (ProtocalData.ProtocalType == 3)
@@ -1059,13 +1059,13 @@ namespace SydaTia
                     // app sso
                     if (!SwitchAccount(true, true, false, true))
                     {
-                        callback = null;
+                        callbackOnAuthenticationReturn = null;
                     }
                 }
             }
             else
             {
-                callback = (int result) =>
+                callbackOnAuthenticationReturn = (int result) =>
                 {
                     logger.Error("onAuthReturn:" + result.ToString());
                 };
@@ -1085,7 +1085,7 @@ namespace SydaTia
                         password = Marshal.StringToHGlobalAuto(ProxyModel.Instance.Password);
                     }
                 });            
-            SydaTia.Service.Meeting.SharedInstance.Initialize(SydaTia.Properties.Settings.Default.Culture, callbackOnMeetingStatusEnd, callback, callbackOnRecording2MP4Done);
+            SydaTia.Service.Meeting.SharedInstance.Initialize(SydaTia.Properties.Settings.Default.Culture, callbackOnMeetingStatusEnd, callbackOnAuthenticationReturn, callbackOnRecording2MP4Done);
             InitSDK();
             logger.Debug(string.Format("SDK initialized:{0}", SydaTia.Service.Meeting.SharedInstance.Initialized));
             RemoveTrayIcon();
@@ -1094,9 +1094,9 @@ namespace SydaTia
             logger.Debug("Added remove tray");
             SydaTia.Service.Meeting.SharedInstance.SetFixedRecordingPath();
             }
-            catch(Exception e2)
+            catch(Exception ex)
             {
-                logger.Error(e2);
+                logger.Error(ex);
             }
         }
 
@@ -1153,9 +1153,9 @@ namespace SydaTia
 
         private string GetErrorMessage(string messageKey)
         {
-            var resKey = TryFindResource(messageKey);
-            if (resKey != null)
-                return resKey.ToString();
+            var resource = TryFindResource(messageKey);
+            if (resource != null)
+                return resource.ToString();
             else
                 return messageKey;
         }
@@ -1229,15 +1229,15 @@ namespace SydaTia
         {
             try
             {
-                Exception ee = e.ExceptionObject as Exception;
-                if (ee != null)
+                Exception exception = e.ExceptionObject as Exception;
+                if (exception != null)
                 {
                     Dispatcher.BeginInvoke(new Action<Exception>((ex) =>
                     {
                         HandleException(ex, MainWindow);
-                    }), ee);                    
+                    }), exception);                    
                 }
-                logger.Error(ee);
+                logger.Error(exception);
             }
             catch (Exception err)
             {
