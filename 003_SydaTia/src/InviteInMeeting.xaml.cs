@@ -31,7 +31,7 @@ namespace SydaTia
             // for up to 10 seconds. The UI work is posted back through the dispatcher in
             // LoadUIWithData.
             isLoadingData = true;
-            System.Threading.Tasks.Task task = System.Threading.Tasks.Task.Factory.StartNew(mid =>
+            System.Threading.Tasks.Task.Factory.StartNew(mid =>
                 {
                     LoadData(mid as string, LoadUIWithData);
                 }, meetingID);
@@ -51,7 +51,7 @@ namespace SydaTia
             // Same as the other constructor, except the meeting already in hand is passed along so
             // no network lookup is needed.
             isLoadingData = true;
-            System.Threading.Tasks.Task task = System.Threading.Tasks.Task.Factory.StartNew(mid =>
+            System.Threading.Tasks.Task.Factory.StartNew(mid =>
             {
                 LoadData(mid as string, LoadUIWithData, _meeting);
             }, meetingID);
@@ -170,8 +170,7 @@ namespace SydaTia
             }
 
             this.Dispatcher.BeginInvoke(new Action<string, int>((string key, int pStatus) => {
-                string text = this.TryFindResource(key).ToString();
-                txtNotificator.Text = text;
+                txtNotificator.Text = this.TryFindResource(key).ToString();
                 // Statuses 1 (calling) and 2 (ringing) keep the Cancel button. From 3 on, the call
                 // is settled, so the button goes back to Invite and the next click starts a new
                 // call.
@@ -221,8 +220,7 @@ namespace SydaTia
                 }
                 else
                 {
-                    string text = this.TryFindResource(key).ToString();
-                    txtDeviceCallNotificator.Text = text;
+                    txtDeviceCallNotificator.Text = this.TryFindResource(key).ToString();
                     // Ringing keeps the Cancel look. Every other non-success result restores the
                     // call button.
                     if (pStatus != 2)
@@ -976,8 +974,7 @@ namespace SydaTia
         /// </summary>
         private void txtIpAddr_GotFocus(object sender, RoutedEventArgs e)
         {
-            string orComment = this.FindResource("inviteInMeeting_ipOre164").ToString();
-            if (this.txtIpAddr.Text == orComment )
+            if (this.txtIpAddr.Text == this.FindResource("inviteInMeeting_ipOre164").ToString())
             {
                 this.txtIpAddr.Text = "";
             }
