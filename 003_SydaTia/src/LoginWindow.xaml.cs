@@ -202,7 +202,7 @@ namespace SydaTia
             {
                 System.Threading.Tasks.Task.Factory.StartNew(() =>
                 {
-                    var p = App.PrivateMeeting;
+                    var privateMeeting = App.PrivateMeeting;
                 });
             }
             
@@ -335,11 +335,11 @@ namespace SydaTia
             App.JoinBtn =this.btnJoin;
             App.ReturnLoginBtn = this.btnToLogin;
 
-            var p = App.ProtocalData;
+            var protocalData = App.ProtocalData;
 
-            App.StartMeeting(p.UID,p.UName, p.Token,p.ConfNo, "");
+            App.StartMeeting(protocalData.UID,protocalData.UName, protocalData.Token,protocalData.ConfNo, "");
 
-            p = null;
+            protocalData = null;
         }
 
         private void JoinMeeting()
@@ -358,10 +358,10 @@ namespace SydaTia
 
                     var time = conf.StartTime.Value.ToLocalTime().ToString("yyyy/MM/dd HH:mm");
 
-                    var superblah = string.Format(this.FindResource("notAllowJoinConf").ToString(), time);
+                    var notAllowedMessage = string.Format(this.FindResource("notAllowJoinConf").ToString(), time);
 
 
-                    this.ShowMessageBox(superblah, "");
+                    this.ShowMessageBox(notAllowedMessage, "");
                     return;
                 }
 
@@ -679,8 +679,7 @@ namespace SydaTia
             }
             catch (Exception ex)
             {
-              var logger = NLog.LogManager.GetCurrentClassLogger();
-              logger.Error(ex, "Error in forgetPWBtn_MouseLeftButtonDown:");
+              NLog.LogManager.GetCurrentClassLogger().Error(ex, "Error in forgetPWBtn_MouseLeftButtonDown:");
             }
             
         }
@@ -693,21 +692,21 @@ namespace SydaTia
 
         private void Window_Loaded(object sender, RoutedEventArgs e)
         {                          
-            string[] sArray = App.AppService.GetAppCurrentVersion().Split('.'); 
+            string[] versionParts = App.AppService.GetAppCurrentVersion().Split('.'); 
             string version = string.Empty;
             int i = 0;
-            foreach (string str in sArray) {
+            foreach (string part in versionParts) {
                 if(i >= 3)
                 {
                     break;
                 }
                 if(i != 2)
                 {
-                    version += str + ".";
+                    version += part + ".";
                 }
                 else
                 {
-                    version += str;
+                    version += part;
                 }
                 i++;
             }
@@ -822,7 +821,7 @@ namespace SydaTia
 
         private void RefreshProxySettings()
         {
-            Settings.Default.ProxyEnable = this.chkUseProxy.IsChecked.HasValue ? this.chkUseProxy.IsChecked.Value : false;
+            Settings.Default.ProxyEnable = this.chkUseProxy.IsChecked.HasValue && this.chkUseProxy.IsChecked.Value;
             Settings.Default.ProxyPassword = this.txtProxyPassword.Password;
             Settings.Default.ProxyPort = this.txtProxyPort.Text;
             Settings.Default.ProxyUrl = this.txtProxyAddress.Text;
@@ -834,7 +833,7 @@ namespace SydaTia
             {
                 ProxyModel.Instance = new ProxyModel();
             }
-            ProxyModel.Instance.UseProxy = this.chkUseProxy.IsChecked.HasValue ? this.chkUseProxy.IsChecked.Value : false;
+            ProxyModel.Instance.UseProxy = this.chkUseProxy.IsChecked.HasValue && this.chkUseProxy.IsChecked.Value;
             ProxyModel.Instance.UserName = this.txtProxyUsername.Text;
             ProxyModel.Instance.UrlPort = this.txtProxyPort.Text;
             ProxyModel.Instance.UrlAddress = this.txtProxyAddress.Text;
@@ -856,9 +855,7 @@ namespace SydaTia
                 string.IsNullOrEmpty(this.txtProxyPort.Text)||
                 string.IsNullOrEmpty(this.txtProxyUsername.Text))
             {
-                string msg = this.TryFindResource("ProxyInvalidEntry").ToString();
-                
-                ShowMessageBox(msg, "");
+                ShowMessageBox(this.TryFindResource("ProxyInvalidEntry").ToString(), "");
                 return ;
             }
             //save first
@@ -1020,7 +1017,7 @@ namespace SydaTia
                 if (currentVersion != updateInfo.Data.NewVersionId)
                 {
                     //prompt only when the window is visible
-                    if ((bool)this.Dispatcher.Invoke(new Func<bool>(() => this.Visibility == Visibility.Visible)))
+                    if (this.Dispatcher.Invoke(new Func<bool>(() => this.Visibility == Visibility.Visible)))
                     {
 
                         this.Dispatcher.BeginInvoke(new System.Action(() =>
