@@ -75,15 +75,15 @@ namespace SydaTia.Controls
             List<int> numbers = new List<int> { 10, 25, 50, 100, 200, 500 };
             for (int i = 0; i < numbers.Count; i++)
             {
-                int rightgap = 16;
                 int leftgap = 16;
+                int rightgap = 16;
                 int topgap = 20;
                 int bottomgap = 20;
-                // With six sizes and six per row, only index 0 drops its right gap, and only row 0
+                // With six sizes and six per row, only index 0 drops its left gap, and only row 0
                 // (i / 6 == 0) drops its top gap.
                 if (i % 6 == 0)
                 {
-                    rightgap = 0;
+                    leftgap = 0;
                 }
                 if (i / 6 < 1)
                 {
@@ -100,9 +100,7 @@ namespace SydaTia.Controls
                 // it back.
                 btn.Tag = numbers[i].ToString();
                 btn.Click += Button_Click;
-                // Thickness takes left, top, right, bottom, so rightgap fills the left side and
-                // leftgap the right.
-                btn.Margin = new Thickness(rightgap, topgap, leftgap, bottomgap);
+                btn.Margin = new Thickness(leftgap, topgap, rightgap, bottomgap);
 
                 btn.Content = numbers[i].ToString();
                 this.numberPartiesContainer.Children.Add(btn);
@@ -146,7 +144,7 @@ namespace SydaTia.Controls
             window.HideLoadingBox();
             // The error branch above already dereferenced window, so this check only guards the
             // result messages.
-            if (Tag != null && Tag is MainWindow)
+            if (Tag is MainWindow)
             {
                 if (result > 0)
                 {
