@@ -109,7 +109,7 @@ namespace SydaTia.Controls
             {
                 // When Tag is not a MainWindow, execution falls through, and window is null at the
                 // next use.
-                if (Tag != null && Tag is MainWindow)
+                if (Tag is MainWindow)
                 {
                     window.ShowMessageBox(FindResource("login_meetingIDPrompt").ToString(),"");
                   
