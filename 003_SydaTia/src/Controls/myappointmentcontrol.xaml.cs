@@ -139,13 +139,12 @@ namespace SydaTia.Controls
 				var btn = e.OriginalSource as Button;
 				// The button's Content text, not its Tag, selects the action. The Tag carries the
 				// bound Appointment.
-				var tag = btn.Content.ToString();
-				switch (tag)
+				switch (btn.Content.ToString())
 				{
 					case "startMeetingBtn":
 						if (this.mainWindow != null)
 						{
-							var res = string.Empty;
+							var messageKey = string.Empty;
 							// No new meeting is started while one is already in progress.
 							if (App.InMeetingProcess)
 							{
@@ -155,11 +154,11 @@ namespace SydaTia.Controls
 							var appointment = (Appointment)btn.Tag;
 							// A false return or a non-empty message both count as failure. The
 							// message is a resource key for the text shown.
-							if (!App.ConferenceService.StartConference(appointment, ref res) || !string.IsNullOrEmpty(res))
+							if (!App.ConferenceService.StartConference(appointment, ref messageKey) || !string.IsNullOrEmpty(messageKey))
 							{
 								this.mainWindow.HideLoadingBox();
-								if (!string.IsNullOrEmpty(res)) {
-									this.mainWindow.ShowMessageBox(this.FindResource(res).ToString());
+								if (!string.IsNullOrEmpty(messageKey)) {
+									this.mainWindow.ShowMessageBox(this.FindResource(messageKey).ToString());
 								}
 							}
 							else
@@ -221,8 +220,8 @@ namespace SydaTia.Controls
 						}
 						break;
 					case "delMeetingBtn":
-						var appointment1 = btn.Tag as Appointment;
-						this.mainWindow.ShowDelAppointmentConfirm(appointment1.MeetingNumber.ToString());
+						var appointmentToDelete = btn.Tag as Appointment;
+						this.mainWindow.ShowDelAppointmentConfirm(appointmentToDelete.MeetingNumber.ToString());
 						break;
 					case "inviteMeetingBtn":
 						this.mainWindow.InvitationType = InvitationType.Mail;
@@ -242,7 +241,7 @@ namespace SydaTia.Controls
 		{
 			get
 			{
-				if (this.Tag != null && this.Tag is MainWindow)
+				if (this.Tag is MainWindow)
 				{
 					return this.Tag as MainWindow;
 				}
