@@ -40,9 +40,9 @@ namespace SydaTia.Controls
 			Action UIAction = () =>
 			{
 				this.pagingBar.ResetPagingInfo();
-				foreach (object obj in meetingList.Children)
+				foreach (object child in meetingList.Children)
 				{
-					if (obj is MeetingItemControl)
+					if (child is MeetingItemControl)
 					{
 						// Days other than today start their slots at 08:00 of that day. Today
 						// starts at theStartTime itself, keeping earlier slots out of the picker.
@@ -55,7 +55,7 @@ namespace SydaTia.Controls
 						{
 							tempTime = theStartTime;
 						}
-						((MeetingItemControl)obj).timePicker.GenerateTimes(tempTime, true);
+						((MeetingItemControl)child).timePicker.GenerateTimes(tempTime, true);
 					}
 				}
 			};
@@ -191,14 +191,14 @@ namespace SydaTia.Controls
 		/// Keeps one selection across all rooms: a selection in one picker clears the selections in
 		/// every other picker.
 		/// </summary>
-		private void TimePicker_SelectedTimeBlockChanged(DateTime arg1, DateTime arg2, TimePicker sender)
+		private void TimePicker_SelectedTimeBlockChanged(DateTime selectionStart, DateTime selectionEnd, TimePicker sender)
 		{
 
-			foreach (object obj in meetingList.Children)
+			foreach (object child in meetingList.Children)
 			{
-				if (obj is MeetingItemControl && ((MeetingItemControl)obj).timePicker != sender)
+				if (child is MeetingItemControl && ((MeetingItemControl)child).timePicker != sender)
 				{
-					MeetingItemControl item = (MeetingItemControl)obj;
+					MeetingItemControl item = (MeetingItemControl)child;
 					if (item.timePicker.SelectionPeriod.Any())
 					{
 						item.timePicker.ClearSelectionPeriod(false);
@@ -281,7 +281,7 @@ namespace SydaTia.Controls
 				var btn = e.OriginalSource as Button;
 				if (btn.Name == "meetingListItemBtn")
 				{
-					if (btn.Tag != null && btn.Tag is MeetingRoom)
+					if (btn.Tag is MeetingRoom)
 					{
 						if (this.MeetingRoomSelected != null)
 						{
