@@ -36,7 +36,7 @@ namespace SydaTia.Controls
         private void RanderDays()
         {
             var currentDate = new DateTime(this.CurrentDate.Year, this.CurrentDate.Month, 1);
-            var index = 1;
+            var row = 1;
             var weekday = (int)currentDate.DayOfWeek;
 
             #region 清除按钮
@@ -70,7 +70,7 @@ namespace SydaTia.Controls
 
             // Stops at the month end or when rows run out; a month starting on Saturday with 31
             // days needs all 6 rows, 1 to 6.
-            while (currentDate.Year == this.CurrentDate.Year && currentDate.Month == this.CurrentDate.Month && index < this.calendarItemContainer.RowDefinitions.Count)
+            while (currentDate.Year == this.CurrentDate.Year && currentDate.Month == this.CurrentDate.Month && row < this.calendarItemContainer.RowDefinitions.Count)
             {
                 var button = new Button();
                 button.Tag = currentDate.Date;
@@ -121,12 +121,12 @@ namespace SydaTia.Controls
                 }
                 this.calendarItemContainer.Children.Add(button);
                 Grid.SetColumn(button, weekday + 1);
-                Grid.SetRow(button, index);
+                Grid.SetRow(button, row);
 
                 // A new row starts after Saturday, because Sunday is column 1.
-                if (weekday == 6)
+                if (weekday == (int)DayOfWeek.Saturday)
                 {
-                    index = index + 1;
+                    row = row + 1;
                 }
                 currentDate = currentDate.AddDays(1);
                 weekday = (int)currentDate.DayOfWeek;
