@@ -30,10 +30,10 @@ namespace SydaTia.Controls
             // follows.
             this.AvatarName = "VideoFileIcon";
             MultiBinding mb = new MultiBinding();
-            Binding b = new Binding("AvatarName") { Source = this };
-            Binding b1 = new Binding("IsActive") { Source = this };
-            mb.Bindings.Add(b);
-            mb.Bindings.Add(b1);
+            Binding avatarNameBinding = new Binding("AvatarName") { Source = this };
+            Binding isActiveBinding = new Binding("IsActive") { Source = this };
+            mb.Bindings.Add(avatarNameBinding);
+            mb.Bindings.Add(isActiveBinding);
             mb.Converter = new MenuItemAvatarConverter();
             this.avatar.SetBinding(Border.BackgroundProperty, mb);
         }
