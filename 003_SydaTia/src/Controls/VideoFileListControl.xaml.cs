@@ -44,7 +44,7 @@ namespace SydaTia.Controls
                 // a group, and 08:00 the next day opens a new one.
                 foreach (var item in fileList.OrderBy(g => g.RecordDateTime))
                 {
-                    if (!currentGroup.HasValue || (currentGroup.HasValue && currentGroup.Value.Date != item.RecordDateTime.Date))
+                    if (!currentGroup.HasValue || currentGroup.Value.Date != item.RecordDateTime.Date)
                     {
                         currentGroup = item.RecordDateTime.Date;
                         vc = new VideoInfoControl();
