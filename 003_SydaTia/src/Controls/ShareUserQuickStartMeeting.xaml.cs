@@ -179,7 +179,7 @@ namespace SydaTia.Controls
         /// <summary>
         /// The selected number is unused; any duration change refetches rooms for the new duration.
         /// </summary>
-        private void ConfDurationChanged(int num) {
+        private void ConfDurationChanged(int selectedNumber) {
             UpdateAvailableRooms();
         }
     }
