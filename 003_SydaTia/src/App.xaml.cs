@@ -38,7 +38,7 @@ namespace SydaTia
         public static ServiceLogic.AppService AppService = new ServiceLogic.AppService();
 
         public static System.Windows.Controls.Button JoinBtn { get; set; }
-        public static System.Windows.Controls.Button JoinBtn2 { get; set; }
+        public static System.Windows.Controls.Button JoinMeetingControlBtn { get; set; }
         public static System.Windows.Controls.Button QuickStartBtn { get; set; }
         public static System.Windows.Controls.Button ReturnLoginBtn { get; set; }
 
@@ -593,9 +593,9 @@ namespace SydaTia
             {
                 ReturnLoginBtn.IsEnabled = false;
             }
-            if (null != JoinBtn2)
+            if (null != JoinMeetingControlBtn)
             {
-                JoinBtn2.IsEnabled = false;
+                JoinMeetingControlBtn.IsEnabled = false;
             }
             if (null != QuickStartBtn)
             {
@@ -622,9 +622,9 @@ namespace SydaTia
             {
                 ReturnLoginBtn.IsEnabled = false;
             }
-            if (null != JoinBtn2)
+            if (null != JoinMeetingControlBtn)
             {
-                JoinBtn2.IsEnabled = false;
+                JoinMeetingControlBtn.IsEnabled = false;
             }
             if (null != QuickStartBtn)
             {
@@ -680,9 +680,9 @@ namespace SydaTia
             {
                 ReturnLoginBtn.IsEnabled = true;
             }
-            if (null != JoinBtn2)
+            if (null != JoinMeetingControlBtn)
             {
-                JoinBtn2.IsEnabled = true;
+                JoinMeetingControlBtn.IsEnabled = true;
             }
             if (null != QuickStartBtn)
             {

@@ -197,7 +197,7 @@ namespace SydaTia.Controls
             txtMeetingID.Text = "";
             txtName.Text = "";
             RenderData();
-            App.JoinBtn2 = this.button;
+            App.JoinMeetingControlBtn = this.button;
         }
 
         private void meetingListBox_MouseLeftButtonUp(object sender, RoutedEventArgs e)
